@@ -224,7 +224,7 @@ namespace SyvoTor
         /// <summary>
         /// Reads with timeout messages turned on.
         /// </summary>
-        public object GetParam(TYPE_PARAM type, int mode)
+        public object GetParam(TYPE_PARAM type, int mode = 0)
         {
             return GetParam(type, mode, true);
         }

@@ -91,6 +91,180 @@ namespace SyvoTor
     } // ZoomDir;
 
     /// <summary>
+    /// None = 0, Near = 1, Far = 2.
+    /// </summary>
+    public enum FocusDir
+    {
+        None,
+        Near,
+        Far
+    } // FocusDir;
+
+    /// <summary>
+    /// None = 0, Open = 1, Close = 2.
+    /// </summary>
+    public enum IrisDir
+    {
+        None,
+        Open,
+        Close
+    } // IrisDir;
+
+    /// <summary>
+    /// Normal = 0, Mirror = 1, UpsideDown = 2, MirrorAndUpsideDown = 3; carried in nFlip.
+    /// </summary>
+    public enum OutputFlip
+    {
+        Normal,
+        Mirror,
+        UpsideDown,
+        MirrorAndUpsideDown
+    } // OutputFlip;
+
+    /// <summary>
+    /// Auto = 0, Manual = 1, OnePush = 2, K3200 = 3, K5600 = 4; carried in fWhiteBalanceAuto.
+    /// </summary>
+    public enum OutputWB
+    {
+        Auto,
+        Manual,
+        OnePush,
+        K3200,
+        K5600
+    } // OutputWB;
+
+    /// <summary>
+    /// nFlag comes first, as in PARAM_OUTPUT, then fifteen values: sixteen Int32 values, 64 bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_CAMERA
+    {
+        public Int32 nFlag;
+
+        public Int32 nShutter;
+
+        public Int32 nAnalogGain;
+
+        public Int32 nDigitalGain;
+
+        public Int32 fAGC;
+
+        public Int32 nABL;
+
+        public Int32 nEnhancer_HD;
+
+        public Int32 nEnhancer_SD1;
+
+        public Int32 nEnhancer_SD2;
+
+        public Int32 nEnhancer_JPEG;
+
+        public Int32 nEnhancer_Core;
+
+        public Int32 nEnhancer_Level;
+
+        public Int32 nPaintLevelBlue;
+
+        public Int32 nPaintLevelRed;
+
+        public Int32 nR_GainLevel;
+
+        public Int32 nB_GainLevel;
+    } // PARAM_CAMERA
+
+    /// <summary>
+    /// The mode and the shutter, gain and iris limits: seven Int32 values, 28 bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_ALC_MODE
+    {
+        public Int32 nMode;
+
+        public Int32 nSLimitH;
+
+        public Int32 nSLimitL;
+
+        public Int32 nGLimitH;
+
+        public Int32 nGLimitL;
+
+        public Int32 nILimitH;
+
+        public Int32 nILimitL;
+    } // PARAM_ALC_MODE
+
+    /// <summary>
+    /// The level and the step command share this record: two Int32 values, 8 bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_ALC_LEVEL
+    {
+        public Int32 nMode;
+
+        public Int32 nStep;
+    } // PARAM_ALC_LEVEL
+
+    /// <summary>
+    /// Three Int32 values, 12 bytes.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_AI_LEVEL
+    {
+        public Int32 nAI_Std_Lev;
+
+        public Int32 nAI_Pos_Lev;
+
+        public Int32 nAI_Neg_Lev;
+    } // PARAM_AI_LEVEL
+
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_AE_DATA
+    {
+        public Int32 nData;
+    } // PARAM_AE_DATA
+
+    /// <summary>
+    /// The record is 4 × 4 + 16 + 16 = 48 bytes. The name and serial are ASCII bytes, which
+    /// Window1 decodes as text.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_CH_INFO
+    {
+        public UInt32 nLens_Code;
+
+        public UInt32 nSensor_Code;
+
+        public UInt32 nProduct_Code;
+
+        public UInt32 nVersion;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst=16, ArraySubType=UnmanagedType.U1)]
+        public byte[] nName;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst=16, ArraySubType=UnmanagedType.U1)]
+        public byte[] nSerial;
+    } // PARAM_CH_INFO
+
+    /// <summary>
+    /// The record is 4 + 16 + 11 + 8 = 39 bytes. The serial, the build date ("Mmm dd yyyy") and
+    /// the build time ("hh:mm:ss") are ASCII bytes with no terminating null.
+    /// </summary>
+    [StructLayout(LayoutKind.Sequential, Pack = 1)]
+    internal struct PARAM_CCU_INFO
+    {
+        public Int32 nRevision;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst=16, ArraySubType=UnmanagedType.U1)]
+        public byte[] nSerial_No;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst=11, ArraySubType=UnmanagedType.U1)]
+        public byte[] nBuild_Date;
+
+        [MarshalAs(UnmanagedType.ByValArray, SizeConst=8, ArraySubType=UnmanagedType.U1)]
+        public byte[] nBuild_Time;
+    } // PARAM_CCU_INFO
+
+    /// <summary>
     /// Pack = 1 leaves no padding, so each record's marshalled size is the plain sum of its fields.
     /// Here that is 12 signed bytes, each in the range -128..127.
     /// </summary>

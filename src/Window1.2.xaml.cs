@@ -834,7 +834,7 @@ namespace SyvoTor
         {
             bool _AvViaLAN = SyvoTor.Properties.Settings.Default.AvViaLAN;
             string _AvLAN = Properties.Settings.Default.AvLAN;
-            string _AvCOMPort = Properties.Settings.Default.AvCOMPort;
+            int _AvCOMPort = Properties.Settings.Default.AvCOMPort;
 
             Window2 win2 = new Window2(_AlbaLib);
             win2.Owner = this;
@@ -941,43 +941,43 @@ namespace SyvoTor
                         switch((TYPE_PARAM)Enum.ToObject(typeof(TYPE_PARAM), i))
                         {
                             case TYPE_PARAM.Camera:
-                                changedObjects[i] = ObjectCopier.Clone(_cameraParam);
+                                changedObjects[i] = DeepClone(_cameraParam);
                                 break;
                             case TYPE_PARAM.LensCtrl:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.Output:
-                                changedObjects[i] = ObjectCopier.Clone(_outputParam);
+                                changedObjects[i] = DeepClone(_outputParam);
                                 break;
                             case TYPE_PARAM.Network:
-                                changedObjects[i] = ObjectCopier.Clone(_netWorkParam);
+                                changedObjects[i] = DeepClone(_netWorkParam);
                                 break;
                             case TYPE_PARAM.Freez:
-                                changedObjects[i] = ObjectCopier.Clone(_FreezParam);
+                                changedObjects[i] = DeepClone(_FreezParam);
                                 break;
                             case TYPE_PARAM.OsdMode:
-                                changedObjects[i] = ObjectCopier.Clone(_OsdModeParam);
+                                changedObjects[i] = DeepClone(_OsdModeParam);
                                 break;
                             case TYPE_PARAM.ImgAdj:
-                                changedObjects[i] = ObjectCopier.Clone(_ImgAdjParam);
+                                changedObjects[i] = DeepClone(_ImgAdjParam);
                                 break;
                             case TYPE_PARAM.Scene:
-                                changedObjects[i] = ObjectCopier.Clone(_SceneParam);
+                                changedObjects[i] = DeepClone(_SceneParam);
                                 break;
                             case TYPE_PARAM.ALC_Mode:
-                                changedObjects[i] = ObjectCopier.Clone(_ALCModeParam);
+                                changedObjects[i] = DeepClone(_ALCModeParam);
                                 break;
                             case TYPE_PARAM.Out_Pattern:
-                                changedObjects[i] = ObjectCopier.Clone(_VidPatternParam);
+                                changedObjects[i] = DeepClone(_VidPatternParam);
                                 break;
                             case TYPE_PARAM.WB_Time:
-                                changedObjects[i] = ObjectCopier.Clone(_WBTimeParam);
+                                changedObjects[i] = DeepClone(_WBTimeParam);
                                 break;
                             case TYPE_PARAM.ALC_Level:
-                                changedObjects[i] = ObjectCopier.Clone(_ALCLevelParam);
+                                changedObjects[i] = DeepClone(_ALCLevelParam);
                                 break;
                             case TYPE_PARAM.ALC_Step:
-                                changedObjects[i] = ObjectCopier.Clone(_ALCLevelParam);
+                                changedObjects[i] = DeepClone(_ALCLevelParam);
                                 break;
                             case TYPE_PARAM.Zoom_Stop:
                             case TYPE_PARAM.Zoom_Trigger:
@@ -987,7 +987,7 @@ namespace SyvoTor
                                 // 255 and not 0.
                                 if (_LensCtrlParam.ZoomSpeed == 0)            //No0(Timing)
                                     _LensCtrlParam.ZoomSpeed = 255;
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.Focus_Stop: 
                             case TYPE_PARAM.Focus_Trigger:
@@ -997,74 +997,74 @@ namespace SyvoTor
                                 // focus command, including autofocus mode changes.
                                 if (_LensCtrlParam.FocusSpeed == 0)            //No0(Timing)
                                     _LensCtrlParam.FocusSpeed = 255;
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.Iris_Position:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.Iris_Step:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.Iris_Auto:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.ZF_Stop:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.ZF_Position:
-                                changedObjects[i] = ObjectCopier.Clone(_LensCtrlParam);
+                                changedObjects[i] = DeepClone(_LensCtrlParam);
                                 break;
                             case TYPE_PARAM.IR_CUT_FILTER:
-                                changedObjects[i] = ObjectCopier.Clone(_irCutFilterParam);
+                                changedObjects[i] = DeepClone(_irCutFilterParam);
                                 break;
                             case TYPE_PARAM.ModelName:
-                                changedObjects[i] = ObjectCopier.Clone(_ModelNameParam);
+                                changedObjects[i] = DeepClone(_ModelNameParam);
                                 break;
                             case TYPE_PARAM.Photometory:
-                                changedObjects[i] = ObjectCopier.Clone(_PhotometoryParam);
+                                changedObjects[i] = DeepClone(_PhotometoryParam);
                                 break;
                             case TYPE_PARAM.EEPROM_Data:
-                                changedObjects[i] = ObjectCopier.Clone(_EEPROM_Param);
+                                changedObjects[i] = DeepClone(_EEPROM_Param);
                                 break;
                             case TYPE_PARAM.EEPROM_Reset:
-                                changedObjects[i] = ObjectCopier.Clone(_EEPROM_Param);
+                                changedObjects[i] = DeepClone(_EEPROM_Param);
                                 break;
                             case TYPE_PARAM.Puma:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaParam);
+                                changedObjects[i] = DeepClone(_PumaParam);
                                 break;
                             case TYPE_PARAM.PumaTally:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaParam);
+                                changedObjects[i] = DeepClone(_PumaParam);
                                 break;
                             case TYPE_PARAM.PumaPreset:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaPresetParam);
+                                changedObjects[i] = DeepClone(_PumaPresetParam);
                                 break;
                             case TYPE_PARAM.PumaRecall:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaPresetParam);
+                                changedObjects[i] = DeepClone(_PumaPresetParam);
                                 break;
                             case TYPE_PARAM.PumaNew:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaParam);
+                                changedObjects[i] = DeepClone(_PumaParam);
                                 break;
                             case TYPE_PARAM.PumaPosMove:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaPosMoveParam);
+                                changedObjects[i] = DeepClone(_PumaPosMoveParam);
                                 break;
                             case TYPE_PARAM.Factory:
                                 // Factory carries no object; a boxed 0 is passed as its payload.
                                 changedObjects[i] = 0;
                                 break;
                             case TYPE_PARAM.PumaMnt:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaMntParam);
+                                changedObjects[i] = DeepClone(_PumaMntParam);
                                 break;
                             case TYPE_PARAM.ColAdjust:
-                                changedObjects[i] = ObjectCopier.Clone(_ColAdjustParam);
+                                changedObjects[i] = DeepClone(_ColAdjustParam);
                                 break;
                             case TYPE_PARAM.Leds:
-                                changedObjects[i] = ObjectCopier.Clone(_LedParam);
+                                changedObjects[i] = DeepClone(_LedParam);
                                 break;
                             case TYPE_PARAM.PumaCtrlMode:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaCtrlModeParam);
+                                changedObjects[i] = DeepClone(_PumaCtrlModeParam);
                                 break;
                             case TYPE_PARAM.PumaSpeed:
-                                changedObjects[i] = ObjectCopier.Clone(_PumaSpeedParam);
+                                changedObjects[i] = DeepClone(_PumaSpeedParam);
                                 break;
                         }
 

@@ -66,7 +66,7 @@ namespace SyvoTor
         private void rbWBFixed_Checked(object sender, RoutedEventArgs e)
         {
             RadioButton rb = sender as RadioButton;
-            WhiteBalance = rb.Name == "rbWB3200K" ? OutputWB.W3200K : OutputWB.V5600K;
+            WhiteBalance = rb.Name == "rbWB3200K" ? OutputWB.K3200 : OutputWB.K5600;
             // The fixed colour temperatures get a longer wait, 200 ms, before the R and B gains
             // are read back.
             Thread.Sleep(200);

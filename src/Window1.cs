@@ -23,7 +23,6 @@ using System.Net.Sockets;
 using System.Windows.Controls.Primitives;
 
 
-using CamCtrlCOM;
 using System.Windows.Media.Media3D;
 
 using CustomControlLibrary;
@@ -37,7 +36,7 @@ namespace SyvoTor
     {
 
         private bool init_flag;
-        private Window1.Camera_Type cam_type = Window1.Camera_Type.CAM_TYPE_UNKNOWN; 
+        private Window1.Camera_Type cam_type = Window1.Camera_Type.Unknown; 
         private bool _IsConnect = false;
         private string _Title = "5K Micro Elite Camera Control";
 
@@ -134,6 +133,20 @@ namespace SyvoTor
         const byte PumaValidFlagNew = 0x04;
         const byte PumaSpeedMaskOld = 0x07;
         const byte PumaSpeedMaskNew = 0x0f;
+
+        /// <summary>
+        /// The camera models ConnectAndRetrieveParams tells apart by their model name.
+        /// </summary>
+        public enum Camera_Type
+        {
+            Unknown,
+            MEC5000
+        }
+
+        /// <summary>
+        /// The UI-thread work that the polling timers hand to Dispatcher.Invoke.
+        /// </summary>
+        private delegate void SetDelegate();
 
     }
 }

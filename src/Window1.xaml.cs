@@ -30,12 +30,7 @@ namespace SyvoTor
         /// Raises PropertyChanged only when a handler is attached, so a call made before any
         /// binding subscribes does nothing.
         /// </summary>
-        void OnPropertyChanged(string property) { if (null != PropertyChanged) PropertyChanged(this, new PropertyChangedEventArgs(property)); }
-        /// <summary>
-        /// The bindings subscribe to this event because the constructor makes the window the
-        /// DataContext of myGrid.
-        /// </summary>
-        public event PropertyChangedEventHandler PropertyChanged;
+        void OnPropertyChanged(string property) { if (null != _PropertyChanged) _PropertyChanged(this, new PropertyChangedEventArgs(property)); }
 
         //********************
         //* version
@@ -991,7 +986,7 @@ namespace SyvoTor
             {
                 _LensCtrlParam.ZoomDir = value;
 
-                if (value == ZoomDir.ZoomDir_Stop)
+                if (value == ZoomDir.None)
                 {
                     ParamChanged(TYPE_PARAM.Zoom_Stop, 3, _LensCtrlParam);
                 }
