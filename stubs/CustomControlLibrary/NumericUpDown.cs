@@ -18,8 +18,7 @@ namespace CustomControlLibrary
     {
         public static readonly DependencyProperty ValueProperty = DependencyProperty.Register(
             "Value", typeof(decimal), typeof(NumericUpDown),
-            new FrameworkPropertyMetadata(0m, FrameworkPropertyMetadataOptions.BindsTwoWayByDefault,
-                OnValueChanged, CoerceValue));
+            new FrameworkPropertyMetadata(0m, OnValueChanged, CoerceValue));
 
         public static readonly DependencyProperty MinimumProperty = DependencyProperty.Register(
             "Minimum", typeof(decimal), typeof(NumericUpDown),
@@ -29,20 +28,26 @@ namespace CustomControlLibrary
             "Maximum", typeof(decimal), typeof(NumericUpDown),
             new FrameworkPropertyMetadata(100m, OnRangeChanged));
 
+        /// <summary>
+        /// A dependency property, so that a slider can take its step from it by binding.
+        /// </summary>
+        public static readonly DependencyProperty ChangeProperty = DependencyProperty.Register(
+            "Change", typeof(decimal), typeof(NumericUpDown),
+            new FrameworkPropertyMetadata(1m, null, CoerceChange));
+
         public static readonly RoutedEvent ValueChangedEvent = EventManager.RegisterRoutedEvent(
             "ValueChanged", RoutingStrategy.Bubble,
             typeof(RoutedPropertyChangedEventHandler<decimal>), typeof(NumericUpDown));
 
         private readonly TextBox textBox = new TextBox { VerticalContentAlignment = VerticalAlignment.Center };
-        private decimal change = 1m;
         private int decimalPlaces;
 
         public NumericUpDown()
         {
             RepeatButton up = new RepeatButton { Content = "\u25B2", FontSize = 6 };
             RepeatButton down = new RepeatButton { Content = "\u25BC", FontSize = 6 };
-            up.Click += (s, e) => Value += Change;
-            down.Click += (s, e) => Value -= Change;
+            up.Click += (s, e) => SetCurrentValue(ValueProperty, Value + Change);
+            down.Click += (s, e) => SetCurrentValue(ValueProperty, Value - Change);
             textBox.KeyDown += (s, e) => { if (e.Key == Key.Enter) TakeText(); };
             textBox.LostFocus += (s, e) => TakeText();
 
@@ -85,8 +90,8 @@ namespace CustomControlLibrary
         /// </summary>
         public decimal Change
         {
-            get { return change; }
-            set { if (value != 0) change = Math.Abs(value); }
+            get { return (decimal)GetValue(ChangeProperty); }
+            set { SetValue(ChangeProperty, value); }
         }
 
         public int DecimalPlaces
@@ -113,7 +118,7 @@ namespace CustomControlLibrary
             {
                 if (!IgnoreChange)
                     typed = Math.Round(typed / Change, MidpointRounding.AwayFromZero) * Change;
-                Value = typed;
+                SetCurrentValue(ValueProperty, typed);
             }
             ShowValue();
         }
@@ -130,6 +135,12 @@ namespace CustomControlLibrary
             if (value < control.Minimum) return control.Minimum;
             if (value > control.Maximum) return control.Maximum;
             return value;
+        }
+
+        private static object CoerceChange(DependencyObject d, object baseValue)
+        {
+            decimal change = Math.Abs((decimal)baseValue);
+            return change != 0 ? change : d.GetValue(ChangeProperty);
         }
 
         private static void OnRangeChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
