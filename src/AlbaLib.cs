@@ -238,7 +238,7 @@ namespace SyvoTor
         public object GetParam(TYPE_PARAM type, int mode, Boolean timeout)
         {
             if (_hLib == IntPtr.Zero)
-                return false;
+                return null;
             if (!_IsConnect)
                 return null;
 

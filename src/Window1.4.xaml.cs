@@ -39,11 +39,10 @@ namespace SyvoTor
                 // alcMaskPosV = 14 gives rows 12..15.
                 int _ss_post = (alcMaskPosV - 2 < 0) ? 0 : alcMaskPosV - 2;
                 int _se_post = (alcMaskPosV + 2 >= 16) ? 15 : alcMaskPosV + 2;
-                // Horizontally the window is lopsided: two columns to the left and one to the
-                // right of alcMaskPosH, clamped to 0..15. For example, alcMaskPosH = 5 gives
-                // columns 3..6.
+                // Horizontally it spans two columns either side of alcMaskPosH, clamped to 0..15.
+                // For example, alcMaskPosH = 5 gives columns 3..7.
                 int _ss_posh = (alcMaskPosH - 2 < 0) ? 0 : alcMaskPosH - 2;
-                int _se_posh = (alcMaskPosH + 1 >= 16) ? 15 : alcMaskPosH + 1;
+                int _se_posh = (alcMaskPosH + 2 >= 16) ? 15 : alcMaskPosH + 2;
 
                 for (int i1 = _ss_post; i1 <= _se_post; i1++)
                     for (int i2 = _ss_posh; i2 <= _se_posh; i2++)

@@ -207,8 +207,8 @@ namespace SyvoTor
         private void btn_SceneSave_Click(object sender, RoutedEventArgs e)
         {
             // Saving sends a write request for the chosen slot. After 500 ms a read of the same
-            // slot follows, so the camera works from the slot it just stored. Slots 1 to 4 also
-            // move the current and load radios to that slot; slot 5 does not.
+            // slot follows, so the camera works from the slot it just stored. Each slot also moves
+            // the current and load radios to that slot.
             SceneMode = Convert.ToInt32(FLAG_SCENE.SCENE_WR);
             if (rb_SceneSave1.IsChecked == true)
             {
@@ -237,6 +237,8 @@ namespace SyvoTor
             else if (rb_SceneSave5.IsChecked == true)
             {
                 SceneNum = 5;
+                rb_SceneCur5.IsChecked = true;
+                rb_SceneLoad5.IsChecked = true;
             }
 
             ParamChanged(TYPE_PARAM.Scene, 1, _SceneParam);
@@ -359,9 +361,9 @@ namespace SyvoTor
                     Photometory = (byte)FLAG_MAPTOMETORY.MAP_TYPE_NML_CENTERING;
                     break;
                 case "rb_MaskSS":
-                    // Spot mode stores _iTimerDueMS as the photometry value, as written. The grid
-                    // selection is redrawn.
-                    Photometory = _iTimerDueMS;
+                    // Spot mode stores PHOTO_MODE.SPOT_SS, the mode UpdatePhotometory reads back.
+                    // The grid selection is redrawn.
+                    Photometory = (int)PHOTO_MODE.SPOT_SS;
                     UpdateManualMask();
                     break;
             }
@@ -459,14 +461,14 @@ namespace SyvoTor
         #endregion
 
         /// <summary>
-        /// Replaces bytes outside 32..125 with spaces in place, for the first length bytes. Note
-        /// that 126 '~' is also replaced.
+        /// Replaces bytes outside printable ASCII, 32..126, with spaces in place, for the first
+        /// length bytes.
         /// </summary>
         private void conv_printable(byte[] data, int length)
         {
         	for (int i = 0; i < length; i++)
         	{
-        		if (data[i] < 32 || data[i] > 125)
+        		if (data[i] < 32 || data[i] > 126)
         			data[i] = (byte) ' ';
         	}
         }

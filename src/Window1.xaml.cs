@@ -653,11 +653,13 @@ namespace SyvoTor
             // whole load, from the start of ConnectAndRetrieveParams onward.
             init_flag = true;
             
-            // The lens timer is started only when the ALC or Lens tab is the one selected.
+            // The lens timer is started only when the ALC or Lens tab is the one selected; the
+            // info poll refreshes the System tab whatever the tab.
             if ((tabCtrl.SelectedItem == (TabItem)tabALC) || ( tabCtrl.SelectedItem == (TabItem)tabLens))
             {
                 LensTimerStart();
             }
+            InfoTimerStart();
             Update_LensParam = true;
             IrisSliderInterlock = true;
             FocusSliderInterlock = true;
