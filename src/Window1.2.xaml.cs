@@ -842,6 +842,9 @@ namespace SyvoTor
             // parameters.
             if (win2.ShowDialog() == true)
             {
+                LensTimerStop();
+                InfoTimerStop();
+                PtrTimerStop();
                 Disconnect();
                 ConnectAndRetrieveParams(false);
             }

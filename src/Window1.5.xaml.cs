@@ -31,8 +31,7 @@ namespace SyvoTor
         }
         /// <summary>
         /// Checking Manual also fires after the one-push button ticks the Manual radio.
-        /// onepush_mode stops that second event from overwriting the OnePush mode, and it is
-        /// cleared here so that a later manual click works.
+        /// onepush_mode stops that second event from overwriting the OnePush mode.
         /// </summary>
         private void rbWBmanual_Checked(object sender, RoutedEventArgs e)
         {
@@ -54,10 +53,12 @@ namespace SyvoTor
         private void btnAWC_Click(object sender, RoutedEventArgs e)
         {
             // The flag must be set before Manual is checked, because checking it synchronously
-            // runs rbWBmanual_Checked.
+            // runs rbWBmanual_Checked. It is cleared right after, as no event fires when Manual
+            // was already checked.
             onepush_mode = true;
             WhiteBalance = OutputWB.OnePush;
             rbWBManual.IsChecked = true;
+            onepush_mode = false;
             Thread.Sleep(100);
             _cameraParam = (CameraParam)(_AlbaLib.GetParam(TYPE_PARAM.Camera) ?? _cameraParam);
             OnPropertyChanged("R_GainLevel");

@@ -141,9 +141,10 @@ namespace SyvoTor
 
                         _PumaPresetParam.nArea |= (byte)(((int)ucPumaPresetSpeed.Value & speed_mask) << 4);
 
-                        // The recall is sent first, because the read below replaces
-                        // _PumaPresetParam and with it the speed bits just added to nArea. Recall
-                        // mode stays on, so other presets can be recalled one after another.
+                        // The recall is sent from _PumaPresetParam when the batch timer fires;
+                        // the read below goes into a local, so the speed bits just added to
+                        // nArea stay. Recall mode stays on, so other presets can be recalled one
+                        // after another.
                         ParamChanged(TYPE_PARAM.PumaRecall, 1, _PumaPresetParam);
                         disable_set_param = true;
                     }
@@ -165,14 +166,14 @@ namespace SyvoTor
                     g_PresetInfo.IsEnabled = true;
                     if (disable_set_param)
                     {
-                        // GetParam returns an object that is cast here. If it returns null, the
-                        // earlier cached values stay and are shown.
-                        _PumaPresetParam = (PumaPreset_Param)_AlbaLib.GetParam(TYPE_PARAM.PumaPreset, preset_num) ?? _PumaPresetParam;
+                        // The read goes into a local, so _PumaPresetParam keeps what a recall
+                        // queued. If GetParam returns null, _PumaPresetParam's values are shown.
+                        PumaPreset_Param preset = (PumaPreset_Param)_AlbaLib.GetParam(TYPE_PARAM.PumaPreset, preset_num) ?? _PumaPresetParam;
 
                         lPumaPreset.Content = "Preset[" + preset_num.ToString() + "]:";
-                        lPumaPanPresetPos.Content = _PumaPresetParam.nPanPos.ToString();
-                        lPumaTiltPresetPos.Content = _PumaPresetParam.nTiltPos.ToString();
-                        lPumaRollPresetPos.Content = _PumaPresetParam.nRollPos.ToString();
+                        lPumaPanPresetPos.Content = preset.nPanPos.ToString();
+                        lPumaTiltPresetPos.Content = preset.nTiltPos.ToString();
+                        lPumaRollPresetPos.Content = preset.nRollPos.ToString();
                     }
                     else
                     {

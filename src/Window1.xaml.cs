@@ -648,6 +648,7 @@ namespace SyvoTor
 
             // Photometory
             UpdatePhotometory();
+            UpdateColAdjust();
 
             // init_flag becomes true only after all controls are refreshed. It stays false for the
             // whole load, from the start of ConnectAndRetrieveParams onward.
@@ -780,6 +781,11 @@ namespace SyvoTor
                 _VidPatternParam = (Out_Pattern_Param)_AlbaLib.GetParam(TYPE_PARAM.Out_Pattern, 0) ?? _VidPatternParam;
 
                 _ALCLevelParam = (ALC_Level_Param)_AlbaLib.GetParam(TYPE_PARAM.ALC_Level, 0) ?? _ALCLevelParam;
+
+                _WBTimeParam = (WB_Time_Param)_AlbaLib.GetParam(TYPE_PARAM.WB_Time, 0) ?? _WBTimeParam;
+                _irCutFilterParam = (IR_CUT_FILTER_Param)_AlbaLib.GetParam(TYPE_PARAM.IR_CUT_FILTER, 0) ?? _irCutFilterParam;
+                _ColAdjustParam = (ColAdjust_Param)_AlbaLib.GetParam(TYPE_PARAM.ColAdjust, 0) ?? _ColAdjustParam;
+                _OsdModeParam = (OsdMode_Param)_AlbaLib.GetParam(TYPE_PARAM.OsdMode, 0) ?? _OsdModeParam;
 
                 _PhotometoryParam = (Photometory_Param)_AlbaLib.GetParam(TYPE_PARAM.Photometory, 0) ?? _PhotometoryParam;
 
