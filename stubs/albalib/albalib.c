@@ -16,6 +16,7 @@
 #include <time.h>
 
 #ifdef _WIN32
+#include <windows.h>
 #define EXPORT __declspec(dllexport)
 #else
 #define EXPORT __attribute__((visibility("default")))
@@ -122,9 +123,11 @@ typedef struct { uint8_t nCtrlMode; } PARAM_PUMA_CTRLMODE;
 #define SCENE_RD 0x01
 #define SCENE_WR 0x02
 
-/* One head axis; state as PumaCurrent reports it: 1 stop, 2 moving, 3 at a limit. */
+/* One head axis; state as PumaCurrent reports it: 1 stop, 2 moving, 3 at a limit. `since`: the
+   clock (ms) its motion was last brought up to date at. */
 typedef struct {
     int pos, dir, speed, to_target, target, state, low, high;
+    int64_t since;
 } Axis;
 
 typedef struct {
@@ -179,8 +182,10 @@ typedef struct {
     PARAM_SYS_INFO sys_info;
     PARAM_CCU_INFO ccu_info;
     PARAM_PUMA_MOTOR motor;
-    /* Lens positions, speeds, directions and modes. */
+    /* Lens positions, speeds, directions and modes; the clock (ms) each of zoom and focus was
+       last brought up to date at. */
     PARAM_Lens_CTRL lens_ctrl;
+    int64_t zoom_since, focus_since;
     /* Head, presets, scenes, EEPROM. */
     Axis axis[3];
     PARAM_PUMA_PRESET preset[16];
@@ -308,23 +313,56 @@ EXPORT int AlbaLib_GetRemoteFile(const char *ip, const char *save_path)
     return (ip != NULL && strncmp(ip, "127.", 4) == 0) ? INVALID_OPERATION : DISCONNECTED;
 }
 
-/* One step of a moving zoom or focus. */
+/* Milliseconds on a monotonic clock. */
+static int64_t now_ms(void)
+{
+#ifdef _WIN32
+    return (int64_t)GetTickCount64();
+#else
+    struct timespec t;
+    clock_gettime(CLOCK_MONOTONIC, &t);
+    return (int64_t)t.tv_sec * 1000 + t.tv_nsec / 1000000;
+#endif
+}
+
+/* How far a motion at `rate` units a second has gone since *since, at most 0x10000 (more than
+   any range here); *since moves on by the time those whole units took, so the rest counts
+   toward the next. */
+static int travelled(int rate, int64_t *since)
+{
+    int64_t d = rate * (now_ms() - *since) / 1000;
+    if (d > 0x10000)
+        d = 0x10000;
+    *since += d * 1000 / rate;
+    return (int)d;
+}
+
+/* Brings a moving zoom and focus up to date, at their speeds. */
 static void lens_step(Camera *c)
 {
     PARAM_Lens_CTRL *l = &c->lens_ctrl;
-    int zoom = clamp(l->nZoomSpeed, 1, 8) * 128, focus = clamp(l->nFocusSpeed, 1, 8) * 512;
-    if (l->nZoomDir == 1 || l->nZoomDir == 2)
+    if (l->nZoomDir == 1 || l->nZoomDir == 2) {
+        int zoom = travelled(clamp(l->nZoomSpeed, 1, 8) * 128, &c->zoom_since);
         l->nZoomPos = clamp(l->nZoomPos + (l->nZoomDir == 2 ? zoom : -zoom), ZOOM_MIN, ZOOM_MAX);
-    if (l->nFocusDir == 1 || l->nFocusDir == 2)
+    }
+    if (l->nFocusDir == 1 || l->nFocusDir == 2) {
+        int focus = travelled(clamp(l->nFocusSpeed, 1, 8) * 512, &c->focus_since);
         l->nFocusPos = clamp(l->nFocusPos + (l->nFocusDir == 2 ? focus : -focus), FOCUS_MIN, FOCUS_MAX);
+    }
 }
 
-/* One step of each moving head axis: toward its target, or in its direction up to a limit. */
+/* Brings each moving head axis up to date at its speed: toward its target, or in its direction
+   up to a limit. */
 static void head_step(Camera *c)
 {
     for (int i = 0; i < 3; i++) {
         Axis *a = &c->axis[i];
-        int step = clamp(a->speed, 1, 15) * 50;
+        int step;
+        if (!a->to_target && a->dir == 0)
+            continue;
+        step = travelled(clamp(a->speed, 1, 15) * 100, &a->since);
+        if (step == 0)
+            continue;
         if (a->to_target) {
             int left = a->target - a->pos;
             a->pos += clamp(left, -step, step);
@@ -349,6 +387,7 @@ static void head_target(Camera *c, int i, int target, int speed)
     a->speed = speed;
     a->target = clamp(target, a->low, a->high);
     a->to_target = a->pos != a->target;
+    a->since = now_ms();
     a->state = a->to_target ? 2 : 1;
 }
 
@@ -368,6 +407,7 @@ static void head_command(Camera *c, int i, uint8_t b, int new_format)
         a->speed = speed;
         a->dir = (b & DIR_MASK) == 1 ? -1 : 1;
         a->state = 2;
+        a->since = now_ms();
         break;
     }
 }
@@ -415,6 +455,8 @@ EXPORT int AlbaLib_GetParam(void *h, unsigned type, void *param)
     if (!c->connected)
         return DISCONNECTED;
     c->response = ACK;
+    lens_step(c);
+    head_step(c);
     for (size_t i = 0; i < sizeof records / sizeof records[0]; i++)
         if (records[i].type == (int)type) {
             memcpy(param, (uint8_t *)c + records[i].offset, records[i].size);
@@ -422,8 +464,6 @@ EXPORT int AlbaLib_GetParam(void *h, unsigned type, void *param)
         }
     switch (type) {
     case T_LensCtrl:
-        lens_step(c);
-        /* fall through */
     case T_Zoom_Trigger: case T_Zoom_Position: case T_Focus_Trigger: case T_Focus_Position:
     case T_Focus_Auto: case T_Iris_Trigger: case T_Iris_Position: case T_Iris_Auto: case T_AiMode:
         *(PARAM_Lens_CTRL *)param = c->lens_ctrl;
@@ -455,7 +495,6 @@ EXPORT int AlbaLib_GetParam(void *h, unsigned type, void *param)
     }
     case T_PumaCurrent: {
         PARAM_PUMA_CURRENT *p = param;
-        head_step(c);
         p->nStatus = (uint8_t)((c->axis[0].state << 4) | (c->axis[1].state << 2) | c->axis[2].state
                                | ((c->puma.nIO & 0x01) ? 0x40 : 0));
         p->nError = 0;
@@ -481,6 +520,8 @@ EXPORT int AlbaLib_SetParam(void *h, unsigned type, void *param)
     if (!c->connected)
         return DISCONNECTED;
     c->response = ACK;
+    lens_step(c);
+    head_step(c);
     for (size_t i = 0; i < sizeof records / sizeof records[0]; i++)
         if (records[i].type == (int)type && !records[i].fixed) {
             memcpy((uint8_t *)c + records[i].offset, param, records[i].size);
@@ -490,6 +531,7 @@ EXPORT int AlbaLib_SetParam(void *h, unsigned type, void *param)
     case T_Zoom_Trigger:
         lens->nZoomSpeed = l->nZoomSpeed;
         lens->nZoomDir = l->nZoomDir;
+        c->zoom_since = now_ms();
         return OK;
     case T_Zoom_Stop:
         lens->nZoomDir = 0;
@@ -501,6 +543,7 @@ EXPORT int AlbaLib_SetParam(void *h, unsigned type, void *param)
     case T_Focus_Trigger:
         lens->nFocusSpeed = l->nFocusSpeed;
         lens->nFocusDir = l->nFocusDir;
+        c->focus_since = now_ms();
         return OK;
     case T_Focus_Stop:
         lens->nFocusDir = 0;

@@ -1,5 +1,6 @@
 // AlbaLib against the camera stand-in (stubs/albalib), called as Window1 calls it.
 using System.Linq;
+using System.Threading;
 using System.Windows;
 using SyvoTor;
 using Xunit;
@@ -66,12 +67,34 @@ namespace CameraControl.Tests
         }
 
         [Fact]
+        public void ZoomMovesForTheTimeHeldWithNoReadBetween()
+        {
+            Assert.True(Connected().SetParam(TYPE_PARAM.Zoom_Trigger, 3, new LensCtrlParam { ZoomSpeed = 8, ZoomDir = ZoomDir.Tele }));
+            Thread.Sleep(200);
+            Assert.True(lib.SetParam(TYPE_PARAM.Zoom_Stop, 3, new LensCtrlParam()));
+
+            int stopped = ((LensCtrlParam)lib.GetParam(TYPE_PARAM.LensCtrl)).ZoomPos;
+            Assert.True(stopped > 0);
+            Thread.Sleep(50);
+            Assert.Equal(stopped, ((LensCtrlParam)lib.GetParam(TYPE_PARAM.LensCtrl)).ZoomPos);
+        }
+
+        [Fact]
         public void PresetReadsBackByTheLowByteOfMode()
         {
             Assert.True(Connected().SetParam(TYPE_PARAM.PumaNew, 1, new Puma_Param { nPan = 0x04 | 0x02 | 0x50 }));
+            PumaCurrent_Param moving = (PumaCurrent_Param)lib.GetParam(TYPE_PARAM.PumaCurrent);
+            for (int i = 0; i < 500 && moving.nPanPos == 0; i++)
+            {
+                Thread.Sleep(10);
+                moving = (PumaCurrent_Param)lib.GetParam(TYPE_PARAM.PumaCurrent);
+            }
+            Assert.True(moving.nPanPos > 0);
+            Assert.Equal(0x20, moving.nStatus & 0x30);
+
+            // A header byte with no direction stops the pan.
+            Assert.True(lib.SetParam(TYPE_PARAM.PumaNew, 1, new Puma_Param { nPan = 0x04 }));
             PumaCurrent_Param moved = (PumaCurrent_Param)lib.GetParam(TYPE_PARAM.PumaCurrent);
-            Assert.Equal(250, moved.nPanPos);
-            Assert.Equal(0x20, moved.nStatus & 0x30);
             Assert.True(lib.SetParam(TYPE_PARAM.PumaPreset, 1, new PumaPreset_Param { nArea = 5 }));
 
             PumaPreset_Param read = (PumaPreset_Param)lib.GetParam(TYPE_PARAM.PumaPreset, 0x105);
