@@ -118,13 +118,14 @@ namespace SyvoTor
         private void slider1_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
         {
             // Above 17246 the value is rounded in the direction of movement: moving up to 17253
-            // gives (17253+9)/10*10 = 17260, and moving down to 17253 gives 17250. At or below
-            // 17246 the fraction is dropped, and anything above Limit becomes Limit.
+            // gives (17253+9)/10*10 = 17260, and moving down to 17253 gives 17250. Rounding up
+            // stops at Limit. At or below 17246 the fraction is dropped, and anything above Limit
+            // becomes Limit.
             decimal nValue = Convert.ToDecimal(e.NewValue);
             if (nValue <= this.Limit) {
                 if ((int)nValue > 17246) {
                     if (e.NewValue > e.OldValue) {
-                        this.Value = (int)(e.NewValue+9) / 10 * 10;
+                        this.Value = Math.Min((int)(e.NewValue+9) / 10 * 10, (int)this.Limit);
                     } else {
                         this.Value = (int)e.NewValue / 10 * 10;
                     }
@@ -135,7 +136,7 @@ namespace SyvoTor
                 this.Value = (int)this.Limit;
             }
             // Writing the result back re-enters myNumUpDown_ValueChanged, and that pass settles
-            // because a multiple of ten rounds to itself in either direction.
+            // because a multiple of ten, or Limit, rounds to itself in either direction.
             this.myNumUpDown.Value = Convert.ToDecimal(this.Value);
         }
 
@@ -146,7 +147,7 @@ namespace SyvoTor
             if (e.NewValue <= this.Limit) {
                 if ((int)e.NewValue>17246) {
                     if (e.NewValue > e.OldValue) {
-                        this.Value = (int)(e.NewValue+9) / 10 * 10;
+                        this.Value = Math.Min((int)(e.NewValue+9) / 10 * 10, (int)this.Limit);
                     } else {
                         this.Value = (int)e.NewValue / 10 * 10;
                     }

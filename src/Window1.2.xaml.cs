@@ -307,19 +307,25 @@ namespace SyvoTor
 
         void LensTimerStop()
         {
-            LensTimerEnable = false;
-            if (LensTimer != null)
-                LensTimer.Change(-1, -1);
+            lock (PollTimerLock)
+            {
+                LensTimerEnable = false;
+                if (LensTimer != null)
+                    LensTimer.Change(-1, -1);
+            }
         }
 
         void LensTimerResume()
         {
             // If a stop happened while the callback was running, the timer is not rearmed.
-            if (LensTimerEnable == false)
-                return;
+            lock (PollTimerLock)
+            {
+                if (LensTimerEnable == false)
+                    return;
 
-            if (LensTimer != null)
-                LensTimer.Change(LensTimerIntervalMS, -1);
+                if (LensTimer != null)
+                    LensTimer.Change(LensTimerIntervalMS, -1);
+            }
         }
 
         private void UpdateLensStatus(Object obj)
@@ -753,18 +759,24 @@ namespace SyvoTor
 
         void PtrTimerStop()
         {
-            PtrTimerEnable = false;
-            if (PtrTimer != null)
-                PtrTimer.Change(-1, -1);
+            lock (PollTimerLock)
+            {
+                PtrTimerEnable = false;
+                if (PtrTimer != null)
+                    PtrTimer.Change(-1, -1);
+            }
         }
 
         public void PtrTimerResume()
         {
-            if (PtrTimerEnable == false)
-                return;
+            lock (PollTimerLock)
+            {
+                if (PtrTimerEnable == false)
+                    return;
 
-            if (PtrTimer != null)
-                PtrTimer.Change(PtrTimerIntervalMS, -1);
+                if (PtrTimer != null)
+                    PtrTimer.Change(PtrTimerIntervalMS, -1);
+            }
         }
 
 

@@ -306,6 +306,12 @@ namespace SyvoTor
                 Thread.Sleep(3000);
                 ConnectAndRetrieveParams(true);
             }
+            else
+            {
+                // Cancelled: the info poll starts again. The buttons sit on the System tab, where
+                // the lens and pan/tilt polls do not run.
+                InfoTimerStart();
+            }
         }
         private void rbVOP_Checked(object sender, RoutedEventArgs e)
         {

@@ -79,6 +79,9 @@ namespace SyvoTor
 
         private System.Threading.Timer InfoTimer;
         private bool InfoTimerEnable;
+        // Held by each poll's stop and re-arm, so a stop cannot fall between a callback's flag
+        // check and its Change.
+        private readonly object PollTimerLock = new object();
 
         private int _ZoomCurPos = 0x0000;
         private int _FocusCurPos = 0x0000;

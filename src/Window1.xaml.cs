@@ -745,7 +745,8 @@ namespace SyvoTor
                 ModelName = ModelName0 + "-" + ModelName1 + ModelName2;
 
                 // The model counts as MEC only when ModelName0 starts with "MEC". ModelName1
-                // "5000" selects MEC5000, and any other value becomes Unknown.
+                // "5000" selects MEC5000, and any other value or model becomes Unknown.
+                cam_type = Camera_Type.Unknown;
                 if (ModelName0.IndexOf("MEC", 0) == 0)
                 {
                     switch (ModelName1)
@@ -891,9 +892,12 @@ namespace SyvoTor
         /// </summary>
         private void InfoTimerStop()
         {
-            InfoTimerEnable = false;
-            if (InfoTimer != null)
-                InfoTimer.Change(-1, -1);
+            lock (PollTimerLock)
+            {
+                InfoTimerEnable = false;
+                if (InfoTimer != null)
+                    InfoTimer.Change(-1, -1);
+            }
         }
         /// <summary>
         /// Re-arms only while polling is enabled, and each re-arm schedules exactly one more
@@ -901,33 +905,40 @@ namespace SyvoTor
         /// </summary>
         public void InfoTimerResume()
         {
-            if (InfoTimerEnable == false)
-                return;
+            lock (PollTimerLock)
+            {
+                if (InfoTimerEnable == false)
+                    return;
 
-            InfoTimerEnable = true;
-            if (InfoTimer != null)
-                InfoTimer.Change(InfoTimerIntervalMS, -1);
+                InfoTimerEnable = true;
+                if (InfoTimer != null)
+                    InfoTimer.Change(InfoTimerIntervalMS, -1);
+            }
         }
 
         /// <summary>
         /// Runs on a thread-pool thread. It reads both info groups, and only when both reads return
-        /// data does it raise the notifications on the UI thread and re-arm the timer. If either
-        /// read returns null, the timer is not re-armed here.
+        /// data are they stored and the notifications raised, on the UI thread. A failed read
+        /// keeps the last groups, and the timer is re-armed either way.
         /// </summary>
         private void UpdateCCU_Info(object obj)
         {
-            _Sys_Info_Param = (Sys_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.Sys_Info, 0);
-            _CH_Info_Param = (CH_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.CH_Info, 0);
+            Sys_Info_Param sysInfo = (Sys_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.Sys_Info, 0);
+            CH_Info_Param chInfo = (CH_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.CH_Info, 0);
 
 
-            if ((_Sys_Info_Param != null) && (_CH_Info_Param != null))
+            if ((sysInfo != null) && (chInfo != null))
             {
                 // Invoke blocks until the UI thread has raised the notifications, so the next poll
                 // is armed only after that and polls never overlap.
-                Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(CCU_InfoExecute));
-
-                InfoTimerResume();
+                Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(() =>
+                {
+                    _Sys_Info_Param = sysInfo;
+                    _CH_Info_Param = chInfo;
+                    CCU_InfoExecute();
+                }));
             }
+            InfoTimerResume();
         }
 
         // This is executed by Dispatcher.Invoke call

@@ -62,8 +62,9 @@ namespace SyvoTor
             rbCOM.IsEnabled = false;
             // COM Port 一覧の取得
             try {
-                ManagementClass processClass = new ManagementClass("Win32_PnPEntity");
-                foreach (ManagementObject mo in processClass.GetInstances()) {
+                using (ManagementClass processClass = new ManagementClass("Win32_PnPEntity"))
+                using (ManagementObjectCollection instances = processClass.GetInstances())
+                foreach (ManagementObject mo in instances) {
                     string str_COMName = (string)mo.GetPropertyValue("Name");
 
                     // 若干引っかかりが弱い
@@ -75,17 +76,18 @@ namespace SyvoTor
                             string strCOMPortNumber = str_COMName.Substring(cut);
                             strCOMPortNumber = strCOMPortNumber.Replace("(COM", "");
                             strCOMPortNumber = strCOMPortNumber.Replace(")", "");
-                            // For "Communications Port (COM3)" the text left is "3". Other text
-                            // after the closing bracket makes Parse throw, and a repeated port
-                            // number makes Add throw; either ends the scan in the catch below
-                            // without filling cbCOM or enabling rbCOM.
-                            int intPort = int.Parse(strCOMPortNumber);
-
-                            string strClass = str_COMName.Substring(0, cut - 1);
-                            // リストに登録
-                            PortsTable.Add(intPort, strClass);
+                            // For "Communications Port (COM3)" the text left is "3". A device with
+                            // other text after the closing bracket, or with a port number already
+                            // listed, is skipped.
+                            int intPort;
+                            if (int.TryParse(strCOMPortNumber, out intPort) && !PortsTable.ContainsKey(intPort)) {
+                                string strClass = str_COMName.Substring(0, cut - 1);
+                                // リストに登録
+                                PortsTable.Add(intPort, strClass);
+                            }
                         }
                     }
+                    mo.Dispose();
                 }
                 // Show
                 cbCOM.Items.Clear();
@@ -116,8 +118,8 @@ namespace SyvoTor
             }
 
             // Get Record
-            if (PortsTable.Count > 0) {
-                // With ports present, the saved transport choice is restored; otherwise LAN is
+            if (rbCOM.IsEnabled) {
+                // With ports listed, the saved transport choice is restored; otherwise LAN is
                 // forced.
                 rbLAN.IsChecked = Properties.Settings.Default.AvViaLAN;
                 rbCOM.IsChecked = !Properties.Settings.Default.AvViaLAN;
