@@ -185,9 +185,9 @@ namespace SyvoTor
             if (_hLib == IntPtr.Zero)
                 return false;
             if (!fLAN)
-                _IsConnect = ((AlbaLib_Connect(_hLib, fLAN, strIp, comPort) != 0) ? false : true);
+                _IsConnect = AlbaLib_Connect(_hLib, fLAN, strIp, comPort) == 0;
             else
-                _IsConnect = ((AlbaLib_Connect(_hLib, fLAN, strIp, 0x8002) != 0) ? false : true);
+                _IsConnect = AlbaLib_Connect(_hLib, fLAN, strIp, 0x8002) == 0;
 
             // These are stored after the attempt, whatever the result, so a reconnect retries with
             // exactly the same arguments.
@@ -412,16 +412,16 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.FocusAuto = data.nFocusAuto;
-                        // Enum.ToObject does not check the value, so an undefined direction code
+                        // The cast does not check the value, so an undefined direction code
                         // from the device is kept as a numeric enum value and does not throw.
-                        ps.FocusDir = (FocusDir)Enum.ToObject(typeof(FocusDir), data.nFocusDir);
+                        ps.FocusDir = (FocusDir)data.nFocusDir;
                         ps.FocusPos = data.nFocusPos;
                         ps.FocusSpeed = data.nFocusSpeed;
                         ps.IrisAuto = data.nIrisAuto;
-                        ps.IrisDir = (IrisDir)Enum.ToObject(typeof(IrisDir), data.nIrisDir);
+                        ps.IrisDir = (IrisDir)data.nIrisDir;
                         ps.IrisPos = data.nIrisPos;
                         ps.IrisSpeed = data.nIrisSpeed;
-                        ps.ZoomDir = (ZoomDir)Enum.ToObject(typeof(ZoomDir), data.nZoomDir);
+                        ps.ZoomDir = (ZoomDir)data.nZoomDir;
                         ps.ZoomPos = data.nZoomPos;
                         ps.ZoomSpeed = data.nZoomSpeed;
 
@@ -432,8 +432,8 @@ namespace SyvoTor
                     {
                         PARAM_OUTPUT data = (PARAM_OUTPUT)obj;
                         OutputParam ps = new OutputParam();
-                        ps.Flip = (OutputFlip)Enum.ToObject(typeof(OutputFlip), data.nFlip);
-                        ps.WhiteBalance = (OutputWB)Enum.ToObject(typeof(OutputWB), data.fWhiteBalanceAuto);
+                        ps.Flip = (OutputFlip)data.nFlip;
+                        ps.WhiteBalance = (OutputWB)data.fWhiteBalanceAuto;
                         ps.HDSDIMode = data.nHDSDIMode;
                         ps.MultiWindow = data.nMultiWindow;
                         ps.AIMode = data.nAIMode;
@@ -450,7 +450,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.ZoomSpeed = data.nZoomSpeed;
-                        ps.ZoomDir = (ZoomDir)Enum.ToObject(typeof(ZoomDir), data.nZoomDir);
+                        ps.ZoomDir = (ZoomDir)data.nZoomDir;
                         ps.ZoomPos = data.nZoomPos;
 
                         return ps;
@@ -461,7 +461,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.ZoomSpeed = data.nZoomSpeed;
-                        ps.ZoomDir = (ZoomDir)Enum.ToObject(typeof(ZoomDir), data.nZoomDir);
+                        ps.ZoomDir = (ZoomDir)data.nZoomDir;
                         ps.ZoomPos = data.nZoomPos;
                         
                         return ps;
@@ -472,7 +472,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.FocusSpeed = data.nFocusSpeed;
-                        ps.FocusDir = (FocusDir)Enum.ToObject(typeof(FocusDir), data.nFocusDir);
+                        ps.FocusDir = (FocusDir)data.nFocusDir;
                         ps.FocusPos = data.nFocusPos;
                         ps.FocusAuto = data.nFocusAuto;
                         
@@ -484,7 +484,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.FocusSpeed = data.nFocusSpeed;
-                        ps.FocusDir = (FocusDir)Enum.ToObject(typeof(FocusDir), data.nFocusDir);
+                        ps.FocusDir = (FocusDir)data.nFocusDir;
                         ps.FocusPos = data.nFocusPos;
                         ps.FocusAuto = data.nFocusAuto;
                         
@@ -496,7 +496,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.FocusSpeed = data.nFocusSpeed;
-                        ps.FocusDir = (FocusDir)Enum.ToObject(typeof(FocusDir), data.nFocusDir);
+                        ps.FocusDir = (FocusDir)data.nFocusDir;
                         ps.FocusPos = data.nFocusPos;
                         ps.FocusAuto = data.nFocusAuto;
                         
@@ -508,7 +508,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.IrisSpeed = data.nIrisSpeed;
-                        ps.IrisDir = (IrisDir)Enum.ToObject(typeof(IrisDir), data.nIrisDir);
+                        ps.IrisDir = (IrisDir)data.nIrisDir;
                         ps.IrisPos = data.nIrisPos;
                         ps.IrisAuto = data.nIrisAuto;
                         // Only the iris cases and AiMode copy nIrisMode.
@@ -522,7 +522,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.IrisSpeed = data.nIrisSpeed;
-                        ps.IrisDir = (IrisDir)Enum.ToObject(typeof(IrisDir), data.nIrisDir);
+                        ps.IrisDir = (IrisDir)data.nIrisDir;
                         ps.IrisPos = data.nIrisPos;
                         ps.IrisAuto = data.nIrisAuto;
                         ps.IrisMode = data.nIrisMode;
@@ -535,7 +535,7 @@ namespace SyvoTor
                         PARAM_Lens_CTRL data = (PARAM_Lens_CTRL)obj;
                         LensCtrlParam ps = new LensCtrlParam();
                         ps.IrisSpeed = data.nIrisSpeed;
-                        ps.IrisDir = (IrisDir)Enum.ToObject(typeof(IrisDir), data.nIrisDir);
+                        ps.IrisDir = (IrisDir)data.nIrisDir;
                         ps.IrisPos = data.nIrisPos;
                         ps.IrisAuto = data.nIrisAuto;
                         ps.IrisMode = data.nIrisMode;
@@ -1031,7 +1031,7 @@ namespace SyvoTor
                 case TYPE_PARAM.Camera:
                     {
                         CameraParam cp = obj as CameraParam;
-                        PARAM_CAMERA param1 = new PARAM_CAMERA()
+                        param = new PARAM_CAMERA()
                         {
                             nShutter = cp.Shutter,
                             nAnalogGain = cp.AnalogGain,
@@ -1050,14 +1050,13 @@ namespace SyvoTor
                             nB_GainLevel = cp.B_GainLevel,
                             nFlag = flag
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Output:
                     {
                         OutputParam cp = obj as OutputParam;
-                        PARAM_OUTPUT param1 = new PARAM_OUTPUT()
+                        param = new PARAM_OUTPUT()
                         {
                             nHDSDIMode = cp.HDSDIMode,
                             nFlip = (int)cp.Flip,
@@ -1068,25 +1067,23 @@ namespace SyvoTor
                             nGenLock = cp.GenLock,
                             nFlag = flag
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Lens:
                     {
                         LensParam cp = obj as LensParam;
-                        PARAM_LENS param1 = new PARAM_LENS()
+                        param = new PARAM_LENS()
                         {
                             nLensType = cp.nLensType
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Network:
                     {
                         NetWorkParam cp = obj as NetWorkParam;
-                        PARAM_NETWORK param1 = new PARAM_NETWORK()
+                        param = new PARAM_NETWORK()
                         {
                             nIP1 = cp.nIP1,
                             nIP2 = cp.nIP2,
@@ -1108,29 +1105,26 @@ namespace SyvoTor
                             nMac6 = cp.nMac6,
                             nPort = cp.nPort
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Freez:
                     {
                         Freez_Param cp = obj as Freez_Param;
-                        PARAM_FREEZ param1 = new PARAM_FREEZ()
+                        param = new PARAM_FREEZ()
                         {
                             nFreez = cp.nFreez
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.OnScreen:
                     {
                         OnScreen_Param cp = obj as OnScreen_Param;
-                        PARAM_ONSCREEN param1 = new PARAM_ONSCREEN()
+                        param = new PARAM_ONSCREEN()
                         {
                             nMode = cp.nMode
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1153,7 +1147,7 @@ namespace SyvoTor
                 case TYPE_PARAM.AiMode:
                     {
                         LensCtrlParam cp = obj as LensCtrlParam;
-                        PARAM_Lens_CTRL param1 = new PARAM_Lens_CTRL()
+                        param = new PARAM_Lens_CTRL()
                         {
                             nFlag = flag,
 
@@ -1173,14 +1167,13 @@ namespace SyvoTor
 
                             nIrisMode = cp.IrisMode
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.OsdMode:
                     {
                         OsdMode_Param cp = obj as OsdMode_Param;
-                        PARAM_OSDMODE param1 = new PARAM_OSDMODE()
+                        param = new PARAM_OSDMODE()
                         {
                             nDMY_MDY = cp.nDMY_MDY,
                             nDispDate = cp.nDispDate,
@@ -1188,7 +1181,6 @@ namespace SyvoTor
                             nMenuLang = cp.nMenuLang,
                             nDispInfo = cp.nDispInfo
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1197,7 +1189,7 @@ namespace SyvoTor
                         ImgAdj_Param cp = obj as ImgAdj_Param;
                         // flag carries two byte-sized flag fields. For example, 0x0305 gives
                         // nFlag1 = 5 and nFlag2 = 3. Bits above 15 are dropped.
-                        PARAM_IMGADJ param1 = new PARAM_IMGADJ()
+                        param = new PARAM_IMGADJ()
                         {
                             nFlag1 = (flag & 0xFF),
                             nFlag2 = ((flag >> 8) & 0xFF),
@@ -1217,30 +1209,27 @@ namespace SyvoTor
                             nChroma_BY = cp.nChroma_BY,
                             nBacklight = cp.nBacklight
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Scene:
                     {
                         Scene_Param cp = obj as Scene_Param;
-                        PARAM_SCENE param1 = new PARAM_SCENE()
+                        param = new PARAM_SCENE()
                         {
                             nSceneMode = cp.nSceneMode,
                             nSceneNum = cp.nSceneNum
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.IR_CUT_FILTER:
                     {
                         IR_CUT_FILTER_Param cp = obj as IR_CUT_FILTER_Param;
-                        PARAM_IR_CUT_FILTER param1 = new PARAM_IR_CUT_FILTER()
+                        param = new PARAM_IR_CUT_FILTER()
                         {
                             nFilter = cp.nFilter
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1249,26 +1238,24 @@ namespace SyvoTor
                         // Unboxing throws InvalidCastException unless obj is a boxed int. A null
                         // obj throws as well.
                         int nMode = (int)obj;
-                        PARAM_FACTORY param1 = new PARAM_FACTORY()
+                        param = new PARAM_FACTORY()
                         {
                             nMode = nMode
                         };
-                        param = param1;
                     }
                     break;
 
                 // The command carries no data. Only the type code and an empty struct are sent.
                 case TYPE_PARAM.Reboot:
                     {
-                        PARAM_REBOOT param1 = new PARAM_REBOOT();
-                        param = param1;
+                        param = new PARAM_REBOOT();
                     }
                     break;
 
                 case TYPE_PARAM.ALC_Mode:
                     {
                         ALC_Mode_Param cp = obj as ALC_Mode_Param;
-                        PARAM_ALC_MODE param1 = new PARAM_ALC_MODE()
+                        param = new PARAM_ALC_MODE()
                         {
                             nMode = cp.nMode,
 
@@ -1279,29 +1266,26 @@ namespace SyvoTor
                             nILimitH = cp.nILimitH,
                             nILimitL = cp.nILimitL
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Out_Pattern:
                     {
                         Out_Pattern_Param cp = obj as Out_Pattern_Param;
-                        PARAM_VIDEO_PATTERN param1 = new PARAM_VIDEO_PATTERN()
+                        param = new PARAM_VIDEO_PATTERN()
                         {
                             nMode = cp.nMode
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.WB_Time:
                     {
                         WB_Time_Param cp = obj as WB_Time_Param;
-                        PARAM_WB_TIME param1 = new PARAM_WB_TIME()
+                        param = new PARAM_WB_TIME()
                         {
                             nMode = cp.nMode
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1311,74 +1295,68 @@ namespace SyvoTor
                 case TYPE_PARAM.ALC_Step:
                     {
                         ALC_Level_Param cp = obj as ALC_Level_Param;
-                        PARAM_ALC_LEVEL param1 = new PARAM_ALC_LEVEL()
+                        param = new PARAM_ALC_LEVEL()
                         {
                             nMode = cp.nMode,
                             nStep = cp.nStep
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Genlock_Hpos:
                     {
                         Genlock_Hpos_Param cp = obj as Genlock_Hpos_Param;
-                        PARAM_GENLOCK_HPOS param1 = new PARAM_GENLOCK_HPOS()
+                        param = new PARAM_GENLOCK_HPOS()
                         {
                             nMode = cp.nMode
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.AI_Level:
                     {
                         AI_Level_Param cp = obj as AI_Level_Param;
-                        PARAM_AI_LEVEL param1 = new PARAM_AI_LEVEL()
+                        param = new PARAM_AI_LEVEL()
                         {
                             nAI_Std_Lev = cp.nAI_Std_Lev,
                             nAI_Pos_Lev = cp.nAI_Pos_Lev,
                             nAI_Neg_Lev = cp.nAI_Neg_Lev
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.E_Zoom:
                     {
                         E_Zoom_Param cp = obj as E_Zoom_Param;
-                        PARAM_E_ZOOM param1 = new PARAM_E_ZOOM()
+                        param = new PARAM_E_ZOOM()
                         {
                             nMode = cp.nMode,
                             nSpeed = cp.nSpeed,
                             nDir = cp.nDir,
                             nPos = cp.nPos
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.AE_Data:
                     {
                         AE_Data_Param cp = obj as AE_Data_Param;
-                        PARAM_AE_DATA param1 = new PARAM_AE_DATA()
+                        param = new PARAM_AE_DATA()
                         {
                             nData = cp.nData
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.EPTZ2:
                     {
                         EPTZ2_Param cp = obj as EPTZ2_Param;
-                        PARAM_EPTZ2 param1 = new PARAM_EPTZ2()
+                        param = new PARAM_EPTZ2()
                         {
                             nWinMode = cp.nWinMode,
                             nZoom = cp.nZoom,
                             nMove = cp.nMove
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1387,26 +1365,24 @@ namespace SyvoTor
                         SpotMode_Param cp = obj as SpotMode_Param;
                         // In this case flag is stored in the struct, and a read returns it as
                         // nFlag.
-                        PARAM_SPOT_MODE param1 = new PARAM_SPOT_MODE()
+                        param = new PARAM_SPOT_MODE()
                         {
                             nFlag = flag,
                             nWaku = cp.nWaku,
                             nSpot = cp.nSpot
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Photometory:
                     {
                         Photometory_Param cp = obj as Photometory_Param;
-                        PARAM_PHOTOMETORY param1 = new PARAM_PHOTOMETORY()
+                        param = new PARAM_PHOTOMETORY()
                         {
                             nMode = cp.nMode,
                             nPosH = cp.nPosH,
                             nPosV = cp.nPosV
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1415,34 +1391,32 @@ namespace SyvoTor
                 case TYPE_PARAM.EEPROM_Reset:
                     {
                         EEPROM_Param cp = obj as EEPROM_Param;
-                        PARAM_EEPROM param1 = new PARAM_EEPROM()
+                        param = new PARAM_EEPROM()
                         {
                             nAddress = cp.nAddress,
                             nSize = cp.nSize,
                             nData = cp.nData
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Mac_Unique:
                     {
                         Mac_Unique_Param cp = obj as Mac_Unique_Param;
-                        PARAM_MAC_UNIQUE param1 = new PARAM_MAC_UNIQUE()
+                        param = new PARAM_MAC_UNIQUE()
                         {
                             nFlag = cp.nFlag,
                             nPassCode = cp.nPassCode,
                             nSerialNum = cp.nSerialNum,
                             nMacAddress = cp.nMacAddress
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.ColAdjust:
                     {
                         ColAdjust_Param cp = obj as ColAdjust_Param;
-                        PARAM_COL_ADJUST param1 = new PARAM_COL_ADJUST()
+                        param = new PARAM_COL_ADJUST()
                         {
                             nR_Gain = cp.nR_Gain,
                             nR_Phase = cp.nR_Phase,
@@ -1457,18 +1431,16 @@ namespace SyvoTor
                             nM_Gain = cp.nM_Gain,
                             nM_Phase = cp.nM_Phase
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.Leds:
                     {
                         Led_Param cp = obj as Led_Param;
-                        PARAM_LED param1 = new PARAM_LED()
+                        param = new PARAM_LED()
                         {
                             nLED = cp.nLED
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1479,25 +1451,23 @@ namespace SyvoTor
                 case TYPE_PARAM.PumaNew:
                     {
                         Puma_Param cp = obj as Puma_Param;
-                        PARAM_PUMA param1 = new PARAM_PUMA()
+                        param = new PARAM_PUMA()
                         {
                             nPan = cp.nPan,
                             nTilt = cp.nTilt,
                             nRoll = cp.nRoll,
                             nIO = cp.nIO
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.PumaMnt:
                     {
                         PumaMnt_Param cp = obj as PumaMnt_Param;
-                        PARAM_PUMA_MNT param1 = new PARAM_PUMA_MNT()
+                        param = new PARAM_PUMA_MNT()
                         {
                             nMode = cp.nMode
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1506,11 +1476,10 @@ namespace SyvoTor
                 case TYPE_PARAM.PumaRecall:
                     {
                         PumaPreset_Param cp = obj as PumaPreset_Param;
-                        PARAM_PUMA_PRESET param1 = new PARAM_PUMA_PRESET()
+                        param = new PARAM_PUMA_PRESET()
                         {
                             nArea = cp.nArea
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1519,7 +1488,7 @@ namespace SyvoTor
                 case TYPE_PARAM.PumaPosMove:
                     {
                         PumaPosMove_Param cp = obj as PumaPosMove_Param;
-                        PARAM_PUMA_POSMOVE param1 = new PARAM_PUMA_POSMOVE()
+                        param = new PARAM_PUMA_POSMOVE()
                         {
                             nMode = cp.nMode,
 
@@ -1527,31 +1496,28 @@ namespace SyvoTor
                             nTiltPos = cp.nTiltPos,
                             nRollPos = cp.nRollPos
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.PumaSpeed:
                     {
                         PumaSpeed_Param cp = obj as PumaSpeed_Param;
-                        PARAM_PUMA_SPEED param1 = new PARAM_PUMA_SPEED()
+                        param = new PARAM_PUMA_SPEED()
                         {
                             nPanSpeed = cp.nPanSpeed,
                             nTiltSpeed = cp.nTiltSpeed,
                             nRollSpeed = cp.nRollSpeed
                         };
-                        param = param1;
                     }
                     break;
 
                 case TYPE_PARAM.PumaCtrlMode:
                     {
                         PumaCtrlMode_Param cp = obj as PumaCtrlMode_Param;
-                        PARAM_PUMA_CTRLMODE param1 = new PARAM_PUMA_CTRLMODE()
+                        param = new PARAM_PUMA_CTRLMODE()
                         {
                             nCtrlMode = cp.nCtrlMode
                         };
-                        param = param1;
                     }
                     break;
 
@@ -1561,7 +1527,7 @@ namespace SyvoTor
             }
 
             int len = Marshal.SizeOf(param);
-            IntPtr ptr = Marshal.AllocHGlobal(Marshal.SizeOf(param));
+            IntPtr ptr = Marshal.AllocHGlobal(len);
             int ret = -1;
             // There is no catch here, so a marshalling exception reaches the caller, while the
             // finally block still frees the buffer.
