@@ -411,8 +411,8 @@ namespace SyvoTor
         public void UpdateMultiWindow()
         {
             // Mirrors MultiWindow: exactly 1 selects multi and anything else selects single.
-            rb_MultiWindow.IsChecked = (_outputParam.MultiWindow == 1 ? true : false);
-            rb_SingleWindow.IsChecked = (_outputParam.MultiWindow == 1 ? false : true);
+            rb_MultiWindow.IsChecked = (_outputParam.MultiWindow == 1);
+            rb_SingleWindow.IsChecked = (_outputParam.MultiWindow != 1);
         }
 
         /** 出力設定：Flipプロパティ
@@ -495,11 +495,11 @@ namespace SyvoTor
          */
         public void UpdateOutputWB()
         {
-            rbWBAuto.IsChecked = (WhiteBalance == OutputWB.Auto ? true : false);
+            rbWBAuto.IsChecked = (WhiteBalance == OutputWB.Auto);
             // OnePush has no radio button of its own and is shown as Manual.
-            rbWBManual.IsChecked = ((WhiteBalance == OutputWB.Manual || WhiteBalance == OutputWB.OnePush) ? true : false);
-            rbWB3200K.IsChecked = (WhiteBalance == OutputWB.K3200 ? true : false);
-            rbWB5600K.IsChecked = (WhiteBalance == OutputWB.K5600 ? true : false);
+            rbWBManual.IsChecked = (WhiteBalance == OutputWB.Manual || WhiteBalance == OutputWB.OnePush);
+            rbWB3200K.IsChecked = (WhiteBalance == OutputWB.K3200);
+            rbWB5600K.IsChecked = (WhiteBalance == OutputWB.K5600);
         }
 
         /** 出力設定： HDSDIMode プロパティ
@@ -1273,9 +1273,9 @@ namespace SyvoTor
                 // example, 2000 steps with a step angle of 900 and a gear ratio of 100 gives 2000
                 // × 900 / 100 / 1000 = 18.0. The arithmetic is done in float, so a gear ratio of 0
                 // yields infinity or NaN instead of throwing.
-                float fPanPos = (float)_PumaCurrentParam.nPanPos * (float)_PumaMotorParam.nPanStepAngle / _PumaMotorParam.nPanGearRatio / 1000.0f;
-                float fTiltPos = (float)_PumaCurrentParam.nTiltPos * (float)_PumaMotorParam.nTiltStepAngle / _PumaMotorParam.nTiltGearRatio / 1000.0f;
-                float fRollPos = (float)_PumaCurrentParam.nRollPos * (float)_PumaMotorParam.nRollStepAngle / _PumaMotorParam.nRollGearRatio / 1000.0f;
+                float fPanPos = (float)_PumaCurrentParam.nPanPos * _PumaMotorParam.nPanStepAngle / _PumaMotorParam.nPanGearRatio / 1000.0f;
+                float fTiltPos = (float)_PumaCurrentParam.nTiltPos * _PumaMotorParam.nTiltStepAngle / _PumaMotorParam.nTiltGearRatio / 1000.0f;
+                float fRollPos = (float)_PumaCurrentParam.nRollPos * _PumaMotorParam.nRollStepAngle / _PumaMotorParam.nRollGearRatio / 1000.0f;
 
                 ucPumaPanPos.Content = bPanInit ? "-" : fPanPos.ToString("F1");
                 ucPumaTiltPos.Content = bTilitInit ? "-" : fTiltPos.ToString("F1");

@@ -293,7 +293,7 @@ namespace SyvoTor
             LensTimerStop();
             InfoTimerStop();
             PtrTimerStop();
-            FactoryResetExceptLan = (btn.Name == "btn_FactoryReset2") ? true : false;
+            FactoryResetExceptLan = (btn.Name == "btn_FactoryReset2");
             FactoryReset fr = new FactoryReset(_AlbaLib, bAll);
             fr.Owner = this;
             var res = fr.ShowDialog();
@@ -790,9 +790,9 @@ namespace SyvoTor
                 // locally here but is only sent by the Set Speed button.
                 if (PumaCmdNew) {
                     ParamChanged(TYPE_PARAM.PumaNew, 1, _PumaParam);
-                    _PumaSpeedParam.nPanSpeed = (byte)((int)ucPumaPanSpeed.Value & (int)PumaSpMask);
-                    _PumaSpeedParam.nTiltSpeed = (byte)((int)ucPumaTiltSpeed.Value & (int)PumaSpMask);
-                    _PumaSpeedParam.nRollSpeed = (byte)((int)ucPumaRollSpeed.Value & (int)PumaSpMask);
+                    _PumaSpeedParam.nPanSpeed = (byte)((int)ucPumaPanSpeed.Value & PumaSpMask);
+                    _PumaSpeedParam.nTiltSpeed = (byte)((int)ucPumaTiltSpeed.Value & PumaSpMask);
+                    _PumaSpeedParam.nRollSpeed = (byte)((int)ucPumaRollSpeed.Value & PumaSpMask);
                 }
                 else {
                     ParamChanged(TYPE_PARAM.Puma, 1, _PumaParam);

@@ -336,7 +336,7 @@ namespace SyvoTor
             get { return _OsdModeParam.nDMY_MDY; }
             set {
                 _OsdModeParam.nDMY_MDY = value;
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int DISPDATE
@@ -344,7 +344,7 @@ namespace SyvoTor
             get { return _OsdModeParam.nDispDate; }
             set {
                 _OsdModeParam.nDispDate = value;
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int DISPLOGO
@@ -356,7 +356,7 @@ namespace SyvoTor
                 // Only the value 1 turns the logo on; any other value clears bit 0. The mask 0xfe
                 // keeps the other bits. For example, nDispLogo = 0x58 with value 1 gives 0x59.
                 _OsdModeParam.nDispLogo = (_OsdModeParam.nDispLogo & 0xfe) | ((value == 1) ? 0x01 : 0x00);
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int LogoPos
@@ -369,7 +369,7 @@ namespace SyvoTor
                 // 0xC7 clears bits 3..5 before the new position is OR'ed in. The value is cut to 3
                 // bits, so 9 is stored as 1.
                 _OsdModeParam.nDispLogo = (_OsdModeParam.nDispLogo & 0xC7) | ((value & 0x7) << 3);
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int LogoTrans
@@ -381,7 +381,7 @@ namespace SyvoTor
                 // 0x3f clears bits 6..7. The value is cut to 2 bits, so 5 is stored as 1. Bits
                 // above 7 of nDispLogo are dropped here.
                 _OsdModeParam.nDispLogo = (_OsdModeParam.nDispLogo & 0x3f) | ((value & 0x3) << 6);
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int MENULANG
@@ -390,7 +390,7 @@ namespace SyvoTor
             set
             {
                 _OsdModeParam.nMenuLang = value;
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         public int DISPINFO
@@ -398,7 +398,7 @@ namespace SyvoTor
             get { return _OsdModeParam.nDispInfo; }
             set{
                 _OsdModeParam.nDispInfo = value;
-                ParamChanged(TYPE_PARAM.OsdMode, (int)0x01, _OsdModeParam);
+                ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
         //new end 20-1-32
@@ -418,7 +418,7 @@ namespace SyvoTor
                 // 0x04, WhiteClip 0x10, WDR 0x40, DNR 0x80 and ChromaGain 0x100. They are passed
                 // as the second argument to ParamChanged.
                 _ImgAdjParam.nBlkStrech = value ? 0x01 : 0x00;
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x01, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x01, _ImgAdjParam);//520a
                 // This setter refreshes its radio buttons directly, while the other ImgAdj setters
                 // raise OnPropertyChanged instead.
                 UpdateBlkStreach();
@@ -442,7 +442,7 @@ namespace SyvoTor
             set
             {
                 _ImgAdjParam.nWDR = value ? 0x01 : 0x00;
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x40, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x40, _ImgAdjParam);//520a
                 OnPropertyChanged("WDR");
                 
             }
@@ -466,7 +466,7 @@ namespace SyvoTor
             set
             {
                 _ImgAdjParam.nDNR = value;
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x80, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x80, _ImgAdjParam);//520a
                 OnPropertyChanged("DNR");
                 
             }
@@ -493,16 +493,16 @@ namespace SyvoTor
                 if (_ImgAdjParam.nGamma >= 3)
                 {
                     if (_ImgAdjParam.nGamma <= 23)
-                        return (((decimal)(_ImgAdjParam.nGamma - 3) * (decimal)0.01) + (decimal)0.35);
+                        return (((decimal)(_ImgAdjParam.nGamma - 3) * 0.01m) + 0.35m);
                     else
-                        return (decimal)0.55;
+                        return 0.55m;
                 }
                 else
                 {
                     if (_ImgAdjParam.nGamma != 0)
-                        return (decimal)0.35;
+                        return 0.35m;
                     else
-                        return (decimal)0.00;
+                        return 0m;
                 }
             }
             set
@@ -514,7 +514,7 @@ namespace SyvoTor
                     _ImgAdjParam.nGamma = (int)(value * 100) - 35 + 3;//if有問題
                 else
                     _ImgAdjParam.nGamma = 0;
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x02, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x02, _ImgAdjParam);//520a
                 OnPropertyChanged("Gamma");
             }
         }
@@ -524,14 +524,14 @@ namespace SyvoTor
             {
                 // The raw value is centred on 16, with 16 steps for each 100%. So 16 gives 0, 32
                 // gives +100, and 0 gives -100.
-                return ((decimal)(_ImgAdjParam.nBrightness - 16) / (decimal)16) * (decimal)100;
+                return ((decimal)(_ImgAdjParam.nBrightness - 16) / 16m) * 100m;
             }
             set
             {
                 // Inverse of the getter: percent / 100 * 16 + 16. The int cast truncates toward
                 // zero, so 50 gives 24 but 3 gives 16 and reads back as 0.
-                _ImgAdjParam.nBrightness = (int)((value / (decimal)100) * (decimal)16) + 16;//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x04, _ImgAdjParam);//520a
+                _ImgAdjParam.nBrightness = (int)((value / 100m) * 16m) + 16;//if有問題
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x04, _ImgAdjParam);//520a
                 OnPropertyChanged("Brightness");
             }
         }
@@ -540,14 +540,14 @@ namespace SyvoTor
             get
             {
                 // Each raw step is 0.45. For example, raw 20 gives 109 and raw 0 gives 100.
-                return ((decimal)(_ImgAdjParam.nWhiteClip * 9) / (decimal)20) + (decimal)100;
+                return ((decimal)(_ImgAdjParam.nWhiteClip * 9) / 20m) + 100m;
             }
             set
             {
                 // Inverse of the getter: (value - 100) * 20 / 9, truncated. For example, 109 gives
                 // 20, while 105 gives 11, which reads back as 104.95.
-                _ImgAdjParam.nWhiteClip = (int)(((value-(decimal)100)*(decimal)20)/9);//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x10, _ImgAdjParam);//520a
+                _ImgAdjParam.nWhiteClip = (int)(((value-100m)*20m)/9);//if有問題
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x10, _ImgAdjParam);//520a
                 OnPropertyChanged("WhiteClip");
             }
         }
@@ -559,7 +559,7 @@ namespace SyvoTor
             }
             set {
                 _ImgAdjParam.nChromaGain = value;//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, (int)0x100, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x100, _ImgAdjParam);//520a
                 OnPropertyChanged("ChromaGain");
             }
         }
@@ -568,16 +568,16 @@ namespace SyvoTor
             // This pushes every raw field back through its own setter. As a result, each field is
             // resent to the camera and raises its change notification. The round trip relies on
             // the conversions reproducing the same raw value.
-            Brightness = ((decimal)(_ImgAdjParam.nBrightness - 16) / (decimal)16) * (decimal)100;
+            Brightness = ((decimal)(_ImgAdjParam.nBrightness - 16) / 16m) * 100m;
             // Gamma_On must be set before Gamma, because the Gamma setter writes 0 whenever
             // Gamma_On is false.
-            Gamma_On = ((_ImgAdjParam.nGamma == 0) ? false : true);
+            Gamma_On = (_ImgAdjParam.nGamma != 0);
             // Unlike the getter, this is the plain linear formula with no clamping at 3 or 23. Raw
             // 0 gives 0.32, but it is written back as 0 only because Gamma_On is false by then.
-            Gamma = (((decimal)(_ImgAdjParam.nGamma - 3) * (decimal)0.01) + (decimal)0.35);
-            BlkStretch = ((_ImgAdjParam.nBlkStrech == 0) ? false : true);
-            WhiteClip = ((decimal)(_ImgAdjParam.nWhiteClip * 9) / (decimal)20) + (decimal)100;
-            WDR = ((_ImgAdjParam.nWDR == 0) ? false : true);
+            Gamma = (((decimal)(_ImgAdjParam.nGamma - 3) * 0.01m) + 0.35m);
+            BlkStretch = (_ImgAdjParam.nBlkStrech != 0);
+            WhiteClip = ((decimal)(_ImgAdjParam.nWhiteClip * 9) / 20m) + 100m;
+            WDR = (_ImgAdjParam.nWDR != 0);
             DNR = _ImgAdjParam.nDNR;
             ChromaGain = _ImgAdjParam.nChromaGain;
         }
@@ -637,7 +637,7 @@ namespace SyvoTor
             set
             {
                 _VidPatternParam.nMode = value;
-                ParamChanged(TYPE_PARAM.Out_Pattern, (int)0x01, _VidPatternParam);
+                ParamChanged(TYPE_PARAM.Out_Pattern, 0x01, _VidPatternParam);
                 OnPropertyChanged("VidPattern");
             }
         }
@@ -662,7 +662,7 @@ namespace SyvoTor
             set
             {
                 _ALCModeParam.nMode = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, (int)0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
             }
         }
         private void Set_ALC_Iris()
@@ -674,7 +674,7 @@ namespace SyvoTor
             {
                 _ALCModeParam.nMode = 0;
                 rb_ALCModeOff.IsChecked = true;
-                ParamChanged(TYPE_PARAM.ALC_Mode, (int)0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
                 Thread.Sleep(200);
             }
         }
@@ -685,7 +685,7 @@ namespace SyvoTor
             get { return _ALCModeParam.nSLimitH; }
             set { 
                 _ALCModeParam.nSLimitH = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, (int)0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
             }
         }
         public int SLimitL
@@ -693,22 +693,22 @@ namespace SyvoTor
             get { return _ALCModeParam.nSLimitL; }
             set { 
                 _ALCModeParam.nSLimitL = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, (int)0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
             }
         }
         public decimal GainLimitH
         {
             // Gain is shown in 3-unit steps from raw 1, so raw 1 gives 0 and raw 5 gives 12.
-            get { return (decimal)(Convert.ToDecimal(_ALCModeParam.nGLimitH-1) * 3); }
+            get { return Convert.ToDecimal(_ALCModeParam.nGLimitH-1) * 3; }
             set {
                 // Inverse of the getter: raw = value / 3 + 1, rounded with Decimal.Round's default
                 // banker's rounding. For example, 12 gives 5 and 1.5 gives 2 (from 1.5, rounded to
                 // even). The camera is updated only when the raw value actually changes, so
                 // repeated UI echoes send nothing.
-                if (_ALCModeParam.nGLimitH != (int)Decimal.Round((value / (decimal)3 + (decimal)1)))
+                if (_ALCModeParam.nGLimitH != (int)Decimal.Round((value / 3m + 1m)))
                 {
-                    _ALCModeParam.nGLimitH = (int)Decimal.Round((value / (decimal)3 + (decimal)1));
-                    ParamChanged(TYPE_PARAM.ALC_Mode, (int)0x01, _ALCModeParam);//520a
+                    _ALCModeParam.nGLimitH = (int)Decimal.Round((value / 3m + 1m));
+                    ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
                     OnPropertyChanged("GainLimitH");
                 }
             }
@@ -912,7 +912,7 @@ namespace SyvoTor
                     alc = (((value * (ALC_center - ALC_minimum)) / 100) + ALC_center);
                 _ALCLevelParam.nMode = (alc > ALC_maximum) ? (int)ALC_maximum :
                                                  (alc < ALC_minimum) ? (int)ALC_minimum : (int)alc;
-                ParamChanged(TYPE_PARAM.ALC_Level, (int)0x01, _ALCLevelParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Level, 0x01, _ALCLevelParam);//520a
                 OnPropertyChanged("ALCLevel");
             }
         }
@@ -925,7 +925,7 @@ namespace SyvoTor
             get { return _WBTimeParam.nMode; }
             set {
                 _WBTimeParam.nMode = value;
-                ParamChanged(TYPE_PARAM.WB_Time, (int)0x01, _WBTimeParam);//520a
+                ParamChanged(TYPE_PARAM.WB_Time, 0x01, _WBTimeParam);//520a
                 OnPropertyChanged("WBTime");
             }
         }

@@ -285,10 +285,9 @@ namespace SyvoTor
             if (LensTimer == null)
             {
                 // タイマーの登録
-                System.Threading.TimerCallback timelimit = new System.Threading.TimerCallback(UpdateLensStatus);
                 // The timer is created stopped, with infinite due time and period, and fires only
                 // after LensTimerStart.
-                LensTimer = new System.Threading.Timer(timelimit);
+                LensTimer = new System.Threading.Timer(UpdateLensStatus);
                 LensTimer.Change(-1, -1);
             }
         }
@@ -739,10 +738,9 @@ namespace SyvoTor
             if (PtrTimer == null)
             {
                 // タイマーの登録
-                System.Threading.TimerCallback timelimit = new System.Threading.TimerCallback(UpdatePtrStatus);
                 // The pan-tilt poll timer follows the same one-shot, self-rearming pattern as the
                 // lens timer.
-                PtrTimer = new System.Threading.Timer(timelimit);
+                PtrTimer = new System.Threading.Timer(UpdatePtrStatus);
                 PtrTimer.Change(-1, -1);
             }
         }
@@ -844,10 +842,6 @@ namespace SyvoTor
         /* Menu */
         private void MenuItem_Click(object sender, RoutedEventArgs e)
         {
-            bool _AvViaLAN = SyvoTor.Properties.Settings.Default.AvViaLAN;
-            string _AvLAN = Properties.Settings.Default.AvLAN;
-            int _AvCOMPort = Properties.Settings.Default.AvCOMPort;
-
             Window2 win2 = new Window2(_AlbaLib);
             win2.Owner = this;
             // Settings confirmed in the dialog take effect through a full reconnect and re-read of
@@ -881,8 +875,7 @@ namespace SyvoTor
             // ApplyParam exists at a time.
             DestroyTimer();
 
-            TimerCallback timeProc = new TimerCallback(target);
-            _objTimer = new System.Threading.Timer(timeProc);
+            _objTimer = new System.Threading.Timer(target);
             _objTimer.Change(_iTimerDueMS, _iTimerIntervalMS);
         }
 
@@ -953,7 +946,7 @@ namespace SyvoTor
                     {
                         // The slot index is turned back into its TYPE_PARAM, so the order of that
                         // enum decides which object is snapshotted for each slot.
-                        switch((TYPE_PARAM)Enum.ToObject(typeof(TYPE_PARAM), i))
+                        switch((TYPE_PARAM)i)
                         {
                             case TYPE_PARAM.Camera:
                                 changedObjects[i] = DeepClone(_cameraParam);
@@ -1104,7 +1097,7 @@ namespace SyvoTor
                     if (flags != 0 && _AlbaLib.GetIsConnect())
                     {
                         // Send various parameters
-                        _AlbaLib.SetParam((TYPE_PARAM)Enum.ToObject(typeof(TYPE_PARAM), i), flags, changedObjects[i]);
+                        _AlbaLib.SetParam((TYPE_PARAM)i, flags, changedObjects[i]);
                     }
                     ++i;
                 }

@@ -20,8 +20,6 @@ using System.Windows.Threading;
 
 using System.Net.Sockets;
 
-using System.Windows.Controls.Primitives;
-
 
 using System.Windows.Media.Media3D;
 

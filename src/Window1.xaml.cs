@@ -656,7 +656,7 @@ namespace SyvoTor
             
             // The lens timer is started only when the ALC or Lens tab is the one selected; the
             // info poll refreshes the System tab whatever the tab.
-            if ((tabCtrl.SelectedItem == (TabItem)tabALC) || ( tabCtrl.SelectedItem == (TabItem)tabLens))
+            if ((tabCtrl.SelectedItem == tabALC) || (tabCtrl.SelectedItem == tabLens))
             {
                 LensTimerStart();
             }
@@ -811,7 +811,7 @@ namespace SyvoTor
 
                 _CH_Info_Param = (CH_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.CH_Info, 0) ?? _CH_Info_Param;
                 // The product code is set to 1 whatever value the camera reported.
-                _CH_Info_Param.nProduct_Code = (uint)(1);
+                _CH_Info_Param.nProduct_Code = 1;
                 _Sys_Info_Param = (Sys_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.Sys_Info, 0) ?? _Sys_Info_Param;
                 _CCU_Info_Param = (CCU_Info_Param)_AlbaLib.GetParam(TYPE_PARAM.CCU_Info, 0) ?? _CCU_Info_Param;
 
@@ -863,11 +863,8 @@ namespace SyvoTor
         {
             if (InfoTimer == null)
             {
-                // set delegate method
-                System.Threading.TimerCallback cb = new System.Threading.TimerCallback(UpdateCCU_Info);
-                
                 // timer instance
-                InfoTimer = new System.Threading.Timer(cb);
+                InfoTimer = new System.Threading.Timer(UpdateCCU_Info);
 
                 InfoTimer.Change(-1, -1);
             }
