@@ -1183,9 +1183,9 @@ namespace SyvoTor
                 ucPumaTiltSpeed.Value = _PumaSpeedParam.nTiltSpeed;
                 ucPumaPanSpeed.Value = _PumaSpeedParam.nPanSpeed;
             } else {
-                ucPumaRollSpeed.Value = (_PumaParam.nRoll >> 4 & 0x07);
-                ucPumaTiltSpeed.Value = (_PumaParam.nTilt >> 4 & 0x07);
-                ucPumaPanSpeed.Value = (_PumaParam.nPan >> 4 & 0x07);
+                ucPumaRollSpeed.Value = (_PumaParam.nRoll >> 4 & PumaSpeedMaskOld);
+                ucPumaTiltSpeed.Value = (_PumaParam.nTilt >> 4 & PumaSpeedMaskOld);
+                ucPumaPanSpeed.Value = (_PumaParam.nPan >> 4 & PumaSpeedMaskOld);
             }
             
             // The zoom and angle control-mode flags are tested independently, so both, either or

@@ -524,7 +524,7 @@ namespace SyvoTor
                 // The new command set takes speeds 0 to 15 and the old one 0 to 7. The mask is
                 // applied before the shift, so a slider value of 9 on the old set sends speed 1,
                 // not 7.
-                byte PumaSpMask = (PumaCmdNew) ? (byte)0x0F : (byte)0x7;
+                byte PumaSpMask = (PumaCmdNew) ? PumaSpeedMaskNew : PumaSpeedMaskOld;
                 PtrTimerStop();
                 int iPanSp = ((int)ucPumaPanSpeed.Value & PumaSpMask) << 4;
                 int iRollSp = ((int)ucPumaRollSpeed.Value & PumaSpMask) << 4;
@@ -811,7 +811,7 @@ namespace SyvoTor
         private void btn_Puma_MoveButtonUp(object sender, MouseButtonEventArgs e)
         {
         	byte PumaCmd = (PumaCmdNew) ? (byte)FLAG_HEADER.FlagPumaNewMove : (byte)FLAG_HEADER.FlagPumaMove;       
-        	byte PumaSpMask = (PumaCmdNew) ? (byte)0x0F : (byte)0x7;
+        	byte PumaSpMask = (PumaCmdNew) ? PumaSpeedMaskNew : PumaSpeedMaskOld;
             if (PumaHoldFlag)
                 return;
 
@@ -844,17 +844,17 @@ namespace SyvoTor
         /// </summary>
         private void PumaPanSpeed_Changed(object sender, RoutedPropertyChangedEventArgs<decimal> e)
         {
-            if (init_flag && !PumaCmdNew && ucPumaPanSpeed.Value > 7) ucPumaPanSpeed.Value = 7;
+            if (init_flag && !PumaCmdNew && ucPumaPanSpeed.Value > PumaSpeedMaskOld) ucPumaPanSpeed.Value = PumaSpeedMaskOld;
         }
 
         private void PumaRollSpeed_Changed(object sender, RoutedPropertyChangedEventArgs<decimal> e)
         {
-            if (init_flag && !PumaCmdNew && ucPumaRollSpeed.Value > 7) ucPumaRollSpeed.Value = 7;
+            if (init_flag && !PumaCmdNew && ucPumaRollSpeed.Value > PumaSpeedMaskOld) ucPumaRollSpeed.Value = PumaSpeedMaskOld;
         }
 
         private void PumaTiltSpeed_Changed(object sender, RoutedPropertyChangedEventArgs<decimal> e)
         {
-            if (init_flag && !PumaCmdNew && ucPumaTiltSpeed.Value > 7) ucPumaTiltSpeed.Value = 7;
+            if (init_flag && !PumaCmdNew && ucPumaTiltSpeed.Value > PumaSpeedMaskOld) ucPumaTiltSpeed.Value = PumaSpeedMaskOld;
         }
 
         /// <summary>
@@ -866,9 +866,9 @@ namespace SyvoTor
         	if (init_flag) {
         		if (ucPumaPanSpeed.Value == 0 || ucPumaTiltSpeed.Value == 0 || ucPumaRollSpeed.Value == 0)
         			return;
-        		_PumaSpeedParam.nPanSpeed = (byte)((int)ucPumaPanSpeed.Value & 0x0F);
-        		_PumaSpeedParam.nTiltSpeed = (byte)((int)ucPumaTiltSpeed.Value & 0x0F);
-        		_PumaSpeedParam.nRollSpeed = (byte)((int)ucPumaRollSpeed.Value & 0x0F);
+        		_PumaSpeedParam.nPanSpeed = (byte)((int)ucPumaPanSpeed.Value & PumaSpeedMaskNew);
+        		_PumaSpeedParam.nTiltSpeed = (byte)((int)ucPumaTiltSpeed.Value & PumaSpeedMaskNew);
+        		_PumaSpeedParam.nRollSpeed = (byte)((int)ucPumaRollSpeed.Value & PumaSpeedMaskNew);
         		ParamChanged(TYPE_PARAM.PumaSpeed, 1, _PumaSpeedParam);
         	}
         }

@@ -38,24 +38,24 @@ namespace SyvoTor
                 // either side of alcMaskPosV. For example, alcMaskPosV = 1 gives rows 0..3, and
                 // alcMaskPosV = 14 gives rows 12..15.
                 int _ss_post = (alcMaskPosV - 2 < 0) ? 0 : alcMaskPosV - 2;
-                int _se_post = (alcMaskPosV + 2 >= 16) ? 15 : alcMaskPosV + 2;
+                int _se_post = (alcMaskPosV + 2 >= AlcManualMaskAreaVNum) ? AlcManualMaskAreaVNum - 1 : alcMaskPosV + 2;
                 // Horizontally it spans two columns either side of alcMaskPosH, clamped to 0..15.
                 // For example, alcMaskPosH = 5 gives columns 3..7.
                 int _ss_posh = (alcMaskPosH - 2 < 0) ? 0 : alcMaskPosH - 2;
-                int _se_posh = (alcMaskPosH + 2 >= 16) ? 15 : alcMaskPosH + 2;
+                int _se_posh = (alcMaskPosH + 2 >= AlcManualMaskAreaHNum) ? AlcManualMaskAreaHNum - 1 : alcMaskPosH + 2;
 
                 for (int i1 = _ss_post; i1 <= _se_post; i1++)
                     for (int i2 = _ss_posh; i2 <= _se_posh; i2++)
                     {
                         // Cells are stored row-major: index = row * 16 + column. The
                         // rectMask_RR_CC table below must follow the same order.
-                        i = i1 * 16 + i2;
+                        i = i1 * AlcManualMaskAreaHNum + i2;
                         AlcManualMaskArea[i] = Brushes.LightCyan;
                     }
                 // The centre cell is painted last so its DeepSkyBlue overwrites the LightCyan of
                 // the block around it. This line does not clamp, so alcMaskPosV and alcMaskPosH
                 // must already be in 0..15 or the index leaves the 256-cell array.
-                AlcManualMaskArea[alcMaskPosV * 16 + alcMaskPosH] = Brushes.DeepSkyBlue;
+                AlcManualMaskArea[alcMaskPosV * AlcManualMaskAreaHNum + alcMaskPosH] = Brushes.DeepSkyBlue;
             }
 
             //Update AlcManualMaskArea
@@ -670,7 +670,7 @@ namespace SyvoTor
             // When the mode is anything other than Iris, Off or Bright, it is forced to Off and
             // sent to the camera. The 200 ms sleep blocks the calling thread, so a command sent
             // right after this one follows the mode change instead of arriving at the same moment.
-            if ((ALCMode != 14) && (ALCMode != 0) && (ALCMode != 12))
+            if ((ALCMode != (int)BLCALC_FLAG.ALC_IRIS_ONLY) && (ALCMode != (int)BLCALC_FLAG.ALC_OFF) && (ALCMode != 12))
             {
                 _ALCModeParam.nMode = 0;
                 rb_ALCModeOff.IsChecked = true;
@@ -719,7 +719,7 @@ namespace SyvoTor
             // Sets which controls are usable for each mode. Auto allows both limits, Iris adds
             // manual iris, Shutter allows manual shutter and the gain limit, Bright allows manual
             // iris and gain, and any other value is shown as Off with all manual groups enabled.
-            if (ALCMode == 15)
+            if (ALCMode == (int)BLCALC_FLAG.ALC_AUTO_ALL)
             {
                 rb_ALCModeAuto.IsChecked = true;//auto
                 gb_ShutLimit.IsEnabled = true;
@@ -729,7 +729,7 @@ namespace SyvoTor
                 gb_ManualShut.IsEnabled = false;
                 rb_ALCModeBright.IsEnabled = true;            
             }
-            else if (ALCMode == 14)
+            else if (ALCMode == (int)BLCALC_FLAG.ALC_IRIS_ONLY)
             {
                 rb_ALCModeIris.IsChecked = true;//IRIS
                 gb_ShutLimit.IsEnabled = true;
@@ -739,7 +739,7 @@ namespace SyvoTor
                 gb_ManualShut.IsEnabled = false;
                 rb_ALCModeBright.IsEnabled = false;            
             }
-            else if (ALCMode == 3)
+            else if (ALCMode == (int)BLCALC_FLAG.ALC_SHUTTER_ONLY)
             {
                 rb_ALCModeShutter.IsChecked = true;//SHUT
                 gb_ShutLimit.IsEnabled = false;

@@ -52,7 +52,7 @@ namespace SyvoTor
             /// <summary>
             /// Start is MOVE together with DIR, which comes to 0x05.
             /// </summary>
-            Start = 0x01 | 0x04,
+            Start = MOVE | DIR,
         };
 
         /* Focus */
@@ -288,7 +288,7 @@ namespace SyvoTor
                 // The timer is created stopped, with infinite due time and period, and fires only
                 // after LensTimerStart.
                 LensTimer = new System.Threading.Timer(UpdateLensStatus);
-                LensTimer.Change(-1, -1);
+                LensTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
 
@@ -301,7 +301,7 @@ namespace SyvoTor
 
             LensTimerEnable = true;
             if (LensTimer != null)
-                LensTimer.Change(LensTimerIntervalMS, -1);
+                LensTimer.Change(LensTimerIntervalMS, Timeout.Infinite);
         }
 
         void LensTimerStop()
@@ -310,7 +310,7 @@ namespace SyvoTor
             {
                 LensTimerEnable = false;
                 if (LensTimer != null)
-                    LensTimer.Change(-1, -1);
+                    LensTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
 
@@ -323,7 +323,7 @@ namespace SyvoTor
                     return;
 
                 if (LensTimer != null)
-                    LensTimer.Change(LensTimerIntervalMS, -1);
+                    LensTimer.Change(LensTimerIntervalMS, Timeout.Infinite);
             }
         }
 
@@ -741,7 +741,7 @@ namespace SyvoTor
                 // The pan-tilt poll timer follows the same one-shot, self-rearming pattern as the
                 // lens timer.
                 PtrTimer = new System.Threading.Timer(UpdatePtrStatus);
-                PtrTimer.Change(-1, -1);
+                PtrTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
 
@@ -752,7 +752,7 @@ namespace SyvoTor
 
             PtrTimerEnable = true;
             if (PtrTimer != null)
-                PtrTimer.Change(PtrTimerIntervalMS, -1);
+                PtrTimer.Change(PtrTimerIntervalMS, Timeout.Infinite);
         }
 
         void PtrTimerStop()
@@ -761,7 +761,7 @@ namespace SyvoTor
             {
                 PtrTimerEnable = false;
                 if (PtrTimer != null)
-                    PtrTimer.Change(-1, -1);
+                    PtrTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
 
@@ -773,7 +773,7 @@ namespace SyvoTor
                     return;
 
                 if (PtrTimer != null)
-                    PtrTimer.Change(PtrTimerIntervalMS, -1);
+                    PtrTimer.Change(PtrTimerIntervalMS, Timeout.Infinite);
             }
         }
 

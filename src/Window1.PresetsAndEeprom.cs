@@ -136,8 +136,8 @@ namespace SyvoTor
                         // three bits (0 to 7). For example, preset 3 at speed 5 gives 3 | (5 << 4)
                         // = 0x53. With the old set, speed 9 would be masked to 1, which is why
                         // PumaPresetSpeed_Changed limits the spinner to 7.
-                        if (PumaCmdNew) speed_mask = 0x0F;
-                        else speed_mask = 0x07;
+                        if (PumaCmdNew) speed_mask = PumaSpeedMaskNew;
+                        else speed_mask = PumaSpeedMaskOld;
 
                         _PumaPresetParam.nArea |= (byte)(((int)ucPumaPresetSpeed.Value & speed_mask) << 4);
 
@@ -203,9 +203,9 @@ namespace SyvoTor
         {
             // Only applies once init_flag is set and the old command set is in use. There the
             // recall speed has three bits, so anything above 7 is set back to 7.
-            if (init_flag == true && PumaCmdNew == false && ucPumaPresetSpeed.Value > 7)
+            if (init_flag == true && PumaCmdNew == false && ucPumaPresetSpeed.Value > PumaSpeedMaskOld)
             {
-                ucPumaPresetSpeed.Value = 7;
+                ucPumaPresetSpeed.Value = PumaSpeedMaskOld;
             }
         }
 
@@ -263,8 +263,8 @@ namespace SyvoTor
             if (init_flag == true)
             {
                 int temp = 0;
-                temp |= ((cb_PumaCtrlZoom.IsChecked == true) ? 0x02 : 0x00);
-                temp |= ((cb_PumaCtrlAngle.IsChecked == true) ? 0x01 : 0x00);
+                temp |= ((cb_PumaCtrlZoom.IsChecked == true) ? (int)eCtrlMode.PumaCtrlZoom : 0x00);
+                temp |= ((cb_PumaCtrlAngle.IsChecked == true) ? (int)eCtrlMode.PumaCtrlAngle : 0x00);
 
                 _PumaCtrlModeParam.nCtrlMode = ((byte)temp);
                 ParamChanged(TYPE_PARAM.PumaCtrlMode, 1, _PumaCtrlModeParam);

@@ -17,6 +17,7 @@ using System.Windows.Controls.Primitives;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
 using System.ComponentModel;
+using System.Threading;
 
 namespace SyvoTor
 {
@@ -187,7 +188,7 @@ namespace SyvoTor
         //****************
         //*Photometory2
         //****************
-        Brush[] AlcManualMaskArea = new Brush[256];
+        Brush[] AlcManualMaskArea = new Brush[AlcManualMaskAreaNum];
 
         //********************
         //* OSD Mode
@@ -856,8 +857,8 @@ namespace SyvoTor
 
         #region "CCU_Info"
         /// <summary>
-        /// Creates the timer only once, and Change(-1, -1) keeps it disarmed, so calling this again
-        /// has no effect.
+        /// Creates the timer only once, and Change(Timeout.Infinite, Timeout.Infinite) keeps it
+        /// disarmed, so calling this again has no effect.
         /// </summary>
         public void InfoTimerInit()
         {
@@ -866,7 +867,7 @@ namespace SyvoTor
                 // timer instance
                 InfoTimer = new System.Threading.Timer(UpdateCCU_Info);
 
-                InfoTimer.Change(-1, -1);
+                InfoTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
         /// <summary>
@@ -881,7 +882,7 @@ namespace SyvoTor
 
             InfoTimerEnable = true;
             if (InfoTimer != null)
-                InfoTimer.Change(InfoTimerIntervalMS, -1);
+                InfoTimer.Change(InfoTimerIntervalMS, Timeout.Infinite);
         }
         /// <summary>
         /// Clears the flag before disarming, so a callback already in progress finds the flag false
@@ -893,7 +894,7 @@ namespace SyvoTor
             {
                 InfoTimerEnable = false;
                 if (InfoTimer != null)
-                    InfoTimer.Change(-1, -1);
+                    InfoTimer.Change(Timeout.Infinite, Timeout.Infinite);
             }
         }
         /// <summary>
@@ -909,7 +910,7 @@ namespace SyvoTor
 
                 InfoTimerEnable = true;
                 if (InfoTimer != null)
-                    InfoTimer.Change(InfoTimerIntervalMS, -1);
+                    InfoTimer.Change(InfoTimerIntervalMS, Timeout.Infinite);
             }
         }
 
