@@ -43,9 +43,9 @@ namespace SyvoTor
             rst_mode = normal;
             // Converts the system warning icon handle into a WPF bitmap, so the dialog shows the
             // standard warning glyph beside its question.
-            System.Drawing.Icon mssicon = System.Drawing.SystemIcons.Warning;
+            System.Drawing.Icon warningIcon = System.Drawing.SystemIcons.Warning;
             BitmapSource img = Imaging.CreateBitmapSourceFromHIcon(
-                mssicon.Handle,
+                warningIcon.Handle,
                 Int32Rect.Empty,
                 BitmapSizeOptions.FromEmptyOptions());
             this.image1.Source = img;

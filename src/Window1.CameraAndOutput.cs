@@ -1200,7 +1200,7 @@ namespace SyvoTor
             // The tally colour is refreshed on every current-value update, before the axis states
             // are read.
             OnPropertyChanged("elpsTallyColor");
-            bool bPanInit = false, bTilitInit = false, bRollInit = false;
+            bool bPanInit = false, bTiltInit = false, bRollInit = false;
 
 
             // The status byte packs three 2-bit fields: bits 4–5 are pan, bits 2–3 are tilt and
@@ -1228,7 +1228,7 @@ namespace SyvoTor
             {
                 case 0x00:
                     ucPumaTiltStatus.Content = "Initializing";
-					bTilitInit = true;
+					bTiltInit = true;
                     break;
                 case 0x01:
                     ucPumaTiltStatus.Content = "Stop";
@@ -1264,7 +1264,7 @@ namespace SyvoTor
             if (rb_Pos.IsChecked == true)
             {
                 ucPumaPanPos.Content = bPanInit ? "-" : _PumaCurrentParam.nPanPos.ToString();
-                ucPumaTiltPos.Content = bTilitInit ? "-" : _PumaCurrentParam.nTiltPos.ToString();
+                ucPumaTiltPos.Content = bTiltInit ? "-" : _PumaCurrentParam.nTiltPos.ToString();
                 ucPumaRollPos.Content = bRollInit ? "-" : _PumaCurrentParam.nRollPos.ToString();
             }
             else
@@ -1278,7 +1278,7 @@ namespace SyvoTor
                 float fRollPos = (float)_PumaCurrentParam.nRollPos * _PumaMotorParam.nRollStepAngle / _PumaMotorParam.nRollGearRatio / 1000.0f;
 
                 ucPumaPanPos.Content = bPanInit ? "-" : fPanPos.ToString("F1");
-                ucPumaTiltPos.Content = bTilitInit ? "-" : fTiltPos.ToString("F1");
+                ucPumaTiltPos.Content = bTiltInit ? "-" : fTiltPos.ToString("F1");
                 ucPumaRollPos.Content = bRollInit ? "-" : fRollPos.ToString("F1");
             }
         }

@@ -37,19 +37,19 @@ namespace SyvoTor
                 // The highlight window is clamped to rows 0..15. Vertically it spans two rows
                 // either side of alcMaskPosV. For example, alcMaskPosV = 1 gives rows 0..3, and
                 // alcMaskPosV = 14 gives rows 12..15.
-                int _ss_post = (alcMaskPosV - 2 < 0) ? 0 : alcMaskPosV - 2;
-                int _se_post = (alcMaskPosV + 2 >= AlcManualMaskAreaVNum) ? AlcManualMaskAreaVNum - 1 : alcMaskPosV + 2;
+                int rowStart = (alcMaskPosV - 2 < 0) ? 0 : alcMaskPosV - 2;
+                int rowEnd = (alcMaskPosV + 2 >= AlcManualMaskAreaVNum) ? AlcManualMaskAreaVNum - 1 : alcMaskPosV + 2;
                 // Horizontally it spans two columns either side of alcMaskPosH, clamped to 0..15.
                 // For example, alcMaskPosH = 5 gives columns 3..7.
-                int _ss_posh = (alcMaskPosH - 2 < 0) ? 0 : alcMaskPosH - 2;
-                int _se_posh = (alcMaskPosH + 2 >= AlcManualMaskAreaHNum) ? AlcManualMaskAreaHNum - 1 : alcMaskPosH + 2;
+                int colStart = (alcMaskPosH - 2 < 0) ? 0 : alcMaskPosH - 2;
+                int colEnd = (alcMaskPosH + 2 >= AlcManualMaskAreaHNum) ? AlcManualMaskAreaHNum - 1 : alcMaskPosH + 2;
 
-                for (int i1 = _ss_post; i1 <= _se_post; i1++)
-                    for (int i2 = _ss_posh; i2 <= _se_posh; i2++)
+                for (int row = rowStart; row <= rowEnd; row++)
+                    for (int col = colStart; col <= colEnd; col++)
                     {
                         // Cells are stored row-major: index = row * 16 + column. The
                         // rectMask_RR_CC table below must follow the same order.
-                        i = i1 * AlcManualMaskAreaHNum + i2;
+                        i = row * AlcManualMaskAreaHNum + col;
                         AlcManualMaskArea[i] = Brushes.LightCyan;
                     }
                 // The centre cell is painted last so its DeepSkyBlue overwrites the LightCyan of
@@ -421,13 +421,13 @@ namespace SyvoTor
                 ParamChanged(TYPE_PARAM.ImgAdj, 0x01, _ImgAdjParam);//520a
                 // This setter refreshes its radio buttons directly, while the other ImgAdj setters
                 // raise OnPropertyChanged instead.
-                UpdateBlkStreach();
+                UpdateBlkStretch();
             }
         }
         /// <summary>
         /// Mirrors BlkStretch into the paired radio buttons so exactly one of them is checked.
         /// </summary>
-        public void UpdateBlkStreach()
+        public void UpdateBlkStretch()
         {
             rb_BlkStretchOn.IsChecked = BlkStretch;
             rb_BlkStretchOff.IsChecked = !BlkStretch;
@@ -977,19 +977,19 @@ namespace SyvoTor
             // example, 10 gives "0A" and 255 gives "FF".
             String strReturn = "";
             int iTempData = 0;
-            string[] m_WHAT = new string[] { "A", "B", "C", "D", "E", "F" };
+            string[] hexLetters = new string[] { "A", "B", "C", "D", "E", "F" };
 
             iTempData = byte_data / 16;
             if ((iTempData >= 0) && (iTempData <= 9)) 
                 strReturn += iTempData.ToString();
             else if ((iTempData >= 10) && (iTempData <= 15)) 
-                strReturn += m_WHAT[iTempData - 10];
+                strReturn += hexLetters[iTempData - 10];
 
             iTempData = byte_data % 16;
             if ((iTempData >= 0) && (iTempData <= 9)) 
                 strReturn += iTempData.ToString();
             else if ((iTempData >= 10) && (iTempData <= 15)) 
-                strReturn += m_WHAT[iTempData - 10];
+                strReturn += hexLetters[iTempData - 10];
 
             return strReturn;
         }

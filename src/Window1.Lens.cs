@@ -373,16 +373,16 @@ namespace SyvoTor
                 }
                 // Invoke blocks this timer thread until the UI has been updated. Only after that
                 // is the next poll armed.
-                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(DataExecute));
+                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(Lens_InfoExecute));
                 LensTimerResume();
             }
             else if (_IsConnect == true)
-                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(DataExecute));
+                this.Dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Normal, new SetDelegate(Lens_InfoExecute));
 
             Update_LensParam = false;
         }
 
-        private void DataExecute()
+        private void Lens_InfoExecute()
         {
             // Nothing on screen is updated after the connection has dropped.
             if (_AlbaLib.GetIsConnect() == false)

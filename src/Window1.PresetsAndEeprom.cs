@@ -60,7 +60,7 @@ namespace SyvoTor
             // -1 means "no preset chosen", which is the result for the Load and Save buttons and
             // for any unknown name, so the block below is skipped.
             int preset_num = -1;
-            bool disable_set_param = false;
+            bool read_preset = false;
             if (sendButton != null)
             {
                 switch(sendButton.Name)
@@ -146,7 +146,7 @@ namespace SyvoTor
                         // nArea stay. Recall mode stays on, so other presets can be recalled one
                         // after another.
                         ParamChanged(TYPE_PARAM.PumaRecall, 1, _PumaPresetParam);
-                        disable_set_param = true;
+                        read_preset = true;
                     }
                     //Preset Save
                     else if (nPresetMode == 2)
@@ -161,10 +161,10 @@ namespace SyvoTor
                     else if (nPresetMode == 0)
                     {
                         // With no mode set, the press just reads the stored preset and shows it.
-                        disable_set_param = true;
+                        read_preset = true;
                     }
                     g_PresetInfo.IsEnabled = true;
-                    if (disable_set_param)
+                    if (read_preset)
                     {
                         // The read goes into a local, so _PumaPresetParam keeps what a recall
                         // queued. If GetParam returns null, _PumaPresetParam's values are shown.
@@ -262,11 +262,11 @@ namespace SyvoTor
         {
             if (init_flag == true)
             {
-                int temp = 0;
-                temp |= ((cb_PumaCtrlZoom.IsChecked == true) ? (int)eCtrlMode.PumaCtrlZoom : 0x00);
-                temp |= ((cb_PumaCtrlAngle.IsChecked == true) ? (int)eCtrlMode.PumaCtrlAngle : 0x00);
+                int ctrlMode = 0;
+                ctrlMode |= ((cb_PumaCtrlZoom.IsChecked == true) ? (int)eCtrlMode.PumaCtrlZoom : 0x00);
+                ctrlMode |= ((cb_PumaCtrlAngle.IsChecked == true) ? (int)eCtrlMode.PumaCtrlAngle : 0x00);
 
-                _PumaCtrlModeParam.nCtrlMode = ((byte)temp);
+                _PumaCtrlModeParam.nCtrlMode = ((byte)ctrlMode);
                 ParamChanged(TYPE_PARAM.PumaCtrlMode, 1, _PumaCtrlModeParam);
             }
         }
@@ -590,9 +590,9 @@ namespace SyvoTor
 
             // << binds more tightly than |, so the length sits in bits 16 and up and the address
             // in the low 16 bits. For example, 32 bytes at 0x0100 give 0x200100.
-            int param1 = datalen << 16 | EepAddress;
+            int sizeAndAddress = datalen << 16 | EepAddress;
 
-            _EEPROM_Param = (EEPROM_Param)_AlbaLib.GetParam(TYPE_PARAM.EEPROM_Data, param1) ?? _EEPROM_Param;
+            _EEPROM_Param = (EEPROM_Param)_AlbaLib.GetParam(TYPE_PARAM.EEPROM_Data, sizeAndAddress) ?? _EEPROM_Param;
             string ss = "";
             // A new line with a four-digit hex address starts every 16 bytes. For example, 20
             // bytes from 0x0010 give "0010 :" followed by 16 bytes, then "0020 :" followed by 4
@@ -697,7 +697,7 @@ namespace SyvoTor
         /// Shared by the EEPROM text boxes. Only keys that can form decimal or "0x" hex lists pass:
         /// digits, X, comma, A to F, arrows, Delete, Backspace and Tab. Marking any other key as
         /// handled stops it from being typed. Space is not among the allowed keys, but
-        /// EepPurseTextToData trims spaces away anyway.
+        /// EepParseTextToData trims spaces away anyway.
         /// </summary>
         private void tb_Eep_PreviewKeyDown(object sender, KeyEventArgs e)
         {
@@ -752,7 +752,7 @@ namespace SyvoTor
             uint[] data = new uint[16];
             int datalen = 1;
 
-            EepAddress_valid = EepPurseTextToData(EepAddress.Text, data, ref datalen);
+            EepAddress_valid = EepParseTextToData(EepAddress.Text, data, ref datalen);
             if (EepAddress_valid == false)
             {
                 return;
@@ -788,7 +788,7 @@ namespace SyvoTor
             uint[] data = new uint[16];
             int datalen = 1;
 
-            EepSize_valid = EepPurseTextToData(EepSize.Text, data, ref datalen);
+            EepSize_valid = EepParseTextToData(EepSize.Text, data, ref datalen);
             if (EepSize_valid == false)
             {
                 return;
@@ -822,14 +822,14 @@ namespace SyvoTor
             }
 
             uint[] data = new uint[16];
-            int lenlen = 16;
+            int datalen = 16;
 
-            EepData_valid = EepPurseTextToData(EepData.Text, data, ref lenlen);
+            EepData_valid = EepParseTextToData(EepData.Text, data, ref datalen);
             if (EepData_valid == false)
             {
                 return;
             }
-            EepDataSize = (byte)lenlen;
+            EepDataSize = (byte)datalen;
 
             for (int i = 0; i < EepDataSize; i++)
             {
@@ -848,28 +848,28 @@ namespace SyvoTor
         /// as soon as one part fails to parse. Empty input returns true with a length of 0, and a
         /// trailing comma is allowed, so "1,2," gives two values.
         /// </summary>
-        private bool EepPurseTextToData(string data_str, uint[] data, ref int data_len)
+        private bool EepParseTextToData(string data_str, uint[] data, ref int data_len)
         {
-            string data_str2 = data_str.Trim();
-            string data_str3 = "";
-            int data_len2 = 0;
+            string data_rest = data_str.Trim();
+            string data_item = "";
+            int data_count = 0;
             int data_len_max = data_len;
 
-            while (data_str2.Length > 0 && data_len2 < data_len_max)
+            while (data_rest.Length > 0 && data_count < data_len_max)
             {
-                int com_pos = data_str2.IndexOf(",");
+                int com_pos = data_rest.IndexOf(",");
                 if (com_pos < 0)
                 {
-                    data_str3 = data_str2.Trim();
-                    data_str2 = "";
+                    data_item = data_rest.Trim();
+                    data_rest = "";
                 }
                 else
                 {
-                    data_str3 = data_str2.Substring(0, com_pos).Trim();
-                    data_str2 = data_str2.Remove(0, com_pos + 1);
+                    data_item = data_rest.Substring(0, com_pos).Trim();
+                    data_rest = data_rest.Remove(0, com_pos + 1);
                 }
                 // Only lowercase "0x" selects hex. "0X1F" goes to the decimal path and fails.
-                int hex_pos = data_str3.IndexOf("0x");
+                int hex_pos = data_item.IndexOf("0x");
                 if (hex_pos < 0)
                 {
                     UInt32 temp;
@@ -878,25 +878,25 @@ namespace SyvoTor
                         // Convert throws on an empty part (as in "1,,2"), on letters, on negative
                         // numbers and on anything above uint's range. The catch turns all of these
                         // into false.
-                        temp = Convert.ToUInt32(data_str3);
+                        temp = Convert.ToUInt32(data_item);
                     }
                     catch
                     {
                         return false;
                     }
-                    data[data_len2] = temp;
-                    data_len2++;
+                    data[data_count] = temp;
+                    data_count++;
                 }
                 else
                 {
                     // Everything up to and including "0x" is removed. The remaining characters are
                     // read from right to left, each weighted by the next power of 16. For example,
                     // "1F" gives 15*1 + 1*16 = 31.
-                    data_str3 = data_str3.Remove(0, hex_pos + 2);
-                    byte[] charArray = System.Text.Encoding.ASCII.GetBytes(data_str3);
+                    data_item = data_item.Remove(0, hex_pos + 2);
+                    byte[] charArray = System.Text.Encoding.ASCII.GetBytes(data_item);
                     int basenum = 1;
                     UInt32 temp = 0;
-                    for (int i = data_str3.Length - 1; i >= 0; --i)
+                    for (int i = data_item.Length - 1; i >= 0; --i)
                     {
                         if (charArray[i] >= '0' && charArray[i] <= '9')
                         {
@@ -918,11 +918,11 @@ namespace SyvoTor
                         }
                         basenum *= 16;
                     }
-                    data[data_len2] = temp;
-                    data_len2++;
+                    data[data_count] = temp;
+                    data_count++;
                 }
             }
-            data_len = data_len2;
+            data_len = data_count;
             return true;
         }
     }

@@ -582,7 +582,7 @@ namespace SyvoTor
             UpdateShutterL();
             UpdateALCLevel();
             UpdateWBTime();
-            UpdateBlkStreach();
+            UpdateBlkStretch();
             UpdateWDR();
             UpdateDNR();
             UpdateGammaOn();

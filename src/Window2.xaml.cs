@@ -62,8 +62,8 @@ namespace SyvoTor
             rbCOM.IsEnabled = false;
             // COM Port 一覧の取得
             try {
-                using (ManagementClass processClass = new ManagementClass("Win32_PnPEntity"))
-                using (ManagementObjectCollection instances = processClass.GetInstances())
+                using (ManagementClass pnpEntityClass = new ManagementClass("Win32_PnPEntity"))
+                using (ManagementObjectCollection instances = pnpEntityClass.GetInstances())
                 foreach (ManagementObject mo in instances) {
                     string str_COMName = (string)mo.GetPropertyValue("Name");
 
@@ -159,11 +159,11 @@ namespace SyvoTor
 
         private void cbCOM_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
-            var tb = sender as ComboBox;
-            if (tb.SelectedIndex >= 0) {
+            var cb = sender as ComboBox;
+            if (cb.SelectedIndex >= 0) {
                 // Relies on cbCOM and PortsTable having the same order and length, so the item
                 // index is also the key index.
-                SelectedComPort = PortsTable.Keys[tb.SelectedIndex];
+                SelectedComPort = PortsTable.Keys[cb.SelectedIndex];
             } else {
                 SelectedComPort = -1;
             }
