@@ -104,8 +104,8 @@ namespace SyvoTor
 			// leaves 0.3 and keeps the previous Value; a Change of 0 makes % throw
 			// DivideByZeroException.
 			if (e.NewValue >= this.Minimum && e.NewValue <= this.Maximum) {
-				Decimal tmpVal = e.NewValue % this.Change;
-				if (Decimal.Zero.Equals(tmpVal)) {
+				Decimal remainder = e.NewValue % this.Change;
+				if (Decimal.Zero.Equals(remainder)) {
 					this.Value = e.NewValue;
 				}
 			}

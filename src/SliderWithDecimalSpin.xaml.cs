@@ -113,14 +113,14 @@ namespace SyvoTor
             // Worked example: with slider Minimum 1, SmallChange 0.5 and NewValue 2.3, (2.3 - 1) /
             // 0.5 = 2.6 rounds to 3, giving an offset of 1.5. An exact half step rounds away from
             // zero.
-            double newIntegerValue = (
+            double snappedOffset = (
                 Math.Round(
                 ((e.NewValue - slider.Minimum) / slider.SmallChange), 0,
                 MidpointRounding.AwayFromZero)
                 ) * slider.SmallChange;
             // Adding Minimum back turns the offset into the snapped value; the example above gives
             // 2.5.
-            myNumUpDown.Value = Convert.ToDecimal(newIntegerValue + slider.Minimum );
+            myNumUpDown.Value = Convert.ToDecimal(snappedOffset + slider.Minimum );
             // Value is read back from the spin box, not from the computed double, so both report
             // the same decimal figure.
             this.Value = this.myNumUpDown.Value;

@@ -327,7 +327,6 @@ namespace SyvoTor
         }
         //adaptive black level end
 
-        //new start 20-1-32 Menu Position + Menu language ok
         public int DMY_MDY
         {
             // All OSD properties share _OsdModeParam. Each setter sends the whole structure with
@@ -401,9 +400,7 @@ namespace SyvoTor
                 ParamChanged(TYPE_PARAM.OsdMode, 0x01, _OsdModeParam);
             }
         }
-        //new end 20-1-32
 
-        //ok
         public bool BlkStretch
         {
             get
@@ -418,7 +415,7 @@ namespace SyvoTor
                 // 0x04, WhiteClip 0x10, WDR 0x40, DNR 0x80 and ChromaGain 0x100. They are passed
                 // as the second argument to ParamChanged.
                 _ImgAdjParam.nBlkStrech = value ? 0x01 : 0x00;
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x01, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x01, _ImgAdjParam);
                 // This setter refreshes its radio buttons directly, while the other ImgAdj setters
                 // raise OnPropertyChanged instead.
                 UpdateBlkStretch();
@@ -442,7 +439,7 @@ namespace SyvoTor
             set
             {
                 _ImgAdjParam.nWDR = value ? 0x01 : 0x00;
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x40, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x40, _ImgAdjParam);
                 OnPropertyChanged("WDR");
                 
             }
@@ -459,14 +456,13 @@ namespace SyvoTor
             if (_ImgAdjParam.nAutoKnee != 0)
                 gb_GammaBox.IsEnabled = false;
         }
-        //ok
-        public int DNR//11-27---DNR新增ON
+        public int DNR
         {
             get { return _ImgAdjParam.nDNR; }
             set
             {
                 _ImgAdjParam.nDNR = value;
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x80, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x80, _ImgAdjParam);
                 OnPropertyChanged("DNR");
                 
             }
@@ -514,7 +510,7 @@ namespace SyvoTor
                     _ImgAdjParam.nGamma = (int)(value * 100) - 35 + 3;//if有問題
                 else
                     _ImgAdjParam.nGamma = 0;
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x02, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x02, _ImgAdjParam);
                 OnPropertyChanged("Gamma");
             }
         }
@@ -531,7 +527,7 @@ namespace SyvoTor
                 // Inverse of the getter: percent / 100 * 16 + 16. The int cast truncates toward
                 // zero, so 50 gives 24 but 3 gives 16 and reads back as 0.
                 _ImgAdjParam.nBrightness = (int)((value / 100m) * 16m) + 16;//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x04, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x04, _ImgAdjParam);
                 OnPropertyChanged("Brightness");
             }
         }
@@ -547,7 +543,7 @@ namespace SyvoTor
                 // Inverse of the getter: (value - 100) * 20 / 9, truncated. For example, 109 gives
                 // 20, while 105 gives 11, which reads back as 104.95.
                 _ImgAdjParam.nWhiteClip = (int)(((value-100m)*20m)/9);//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x10, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x10, _ImgAdjParam);
                 OnPropertyChanged("WhiteClip");
             }
         }
@@ -559,7 +555,7 @@ namespace SyvoTor
             }
             set {
                 _ImgAdjParam.nChromaGain = value;//if有問題
-                ParamChanged(TYPE_PARAM.ImgAdj, 0x100, _ImgAdjParam);//520a
+                ParamChanged(TYPE_PARAM.ImgAdj, 0x100, _ImgAdjParam);
                 OnPropertyChanged("ChromaGain");
             }
         }
@@ -582,7 +578,6 @@ namespace SyvoTor
             ChromaGain = _ImgAdjParam.nChromaGain;
         }
 
-        //more 2014.7.10
         public string Board_Name
         {
             // Joins the three model parts as Name0 + "-" + Name1 + Name2, with a dash only after
@@ -602,7 +597,6 @@ namespace SyvoTor
             get { return _ModelNameParam.nName2; }
         }
         //ISP Scene----------------------------
-        //new start 20-1-32
 
         public int SceneMode
         {
@@ -629,9 +623,7 @@ namespace SyvoTor
             }
         }
 
-        //new end 20-1-28
-        //ok
-        public int VidPattern//210 
+        public int VidPattern
         {
             get { return _VidPatternParam.nMode; }
             set
@@ -641,7 +633,7 @@ namespace SyvoTor
                 OnPropertyChanged("VidPattern");
             }
         }
-        public void UpdateVidPattern()//testpattern0819
+        public void UpdateVidPattern()
         {
             // Patterns 1..4 select their own button. Any other value, 0 included, shows live
             // video.
@@ -654,7 +646,6 @@ namespace SyvoTor
                 default: rbVOP_Live.IsChecked = true; break;
             }
         }
-        //ok
         public int ALCMode
         {
             // Mode values used in this file are 0 Off, 3 Shutter, 12 Bright, 14 Iris and 15 Auto.
@@ -662,7 +653,7 @@ namespace SyvoTor
             set
             {
                 _ALCModeParam.nMode = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);
             }
         }
         private void Set_ALC_Iris()
@@ -674,7 +665,7 @@ namespace SyvoTor
             {
                 _ALCModeParam.nMode = 0;
                 rb_ALCModeOff.IsChecked = true;
-                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);
                 Thread.Sleep(200);
             }
         }
@@ -685,7 +676,7 @@ namespace SyvoTor
             get { return _ALCModeParam.nSLimitH; }
             set { 
                 _ALCModeParam.nSLimitH = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);
             }
         }
         public int SLimitL
@@ -693,7 +684,7 @@ namespace SyvoTor
             get { return _ALCModeParam.nSLimitL; }
             set { 
                 _ALCModeParam.nSLimitL = value;
-                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);
             }
         }
         public decimal GainLimitH
@@ -708,7 +699,7 @@ namespace SyvoTor
                 if (_ALCModeParam.nGLimitH != (int)Decimal.Round((value / 3m + 1m)))
                 {
                     _ALCModeParam.nGLimitH = (int)Decimal.Round((value / 3m + 1m));
-                    ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);//520a
+                    ParamChanged(TYPE_PARAM.ALC_Mode, 0x01, _ALCModeParam);
                     OnPropertyChanged("GainLimitH");
                 }
             }
@@ -912,7 +903,7 @@ namespace SyvoTor
                     alc = (((value * (ALC_center - ALC_minimum)) / 100) + ALC_center);
                 _ALCLevelParam.nMode = (alc > ALC_maximum) ? (int)ALC_maximum :
                                                  (alc < ALC_minimum) ? (int)ALC_minimum : (int)alc;
-                ParamChanged(TYPE_PARAM.ALC_Level, 0x01, _ALCLevelParam);//520a
+                ParamChanged(TYPE_PARAM.ALC_Level, 0x01, _ALCLevelParam);
                 OnPropertyChanged("ALCLevel");
             }
         }
@@ -920,12 +911,12 @@ namespace SyvoTor
         {
             OnPropertyChanged("ALCLevel");
         }
-        public int WBTime//574
+        public int WBTime
         {
             get { return _WBTimeParam.nMode; }
             set {
                 _WBTimeParam.nMode = value;
-                ParamChanged(TYPE_PARAM.WB_Time, 0x01, _WBTimeParam);//520a
+                ParamChanged(TYPE_PARAM.WB_Time, 0x01, _WBTimeParam);
                 OnPropertyChanged("WBTime");
             }
         }
@@ -933,7 +924,6 @@ namespace SyvoTor
         {
             OnPropertyChanged("WBTime");
         }
-        //ok
         public byte[] ChangeHexToByte(byte[] hex_data, int length)
         {
             // Decodes pairs of ASCII hex digits (0-9, A-F, a-f) into bytes. A trailing odd
@@ -970,7 +960,6 @@ namespace SyvoTor
             }
             return byte_data;
         }
-        //ok
         public String ChangeByteToHEX(byte byte_data)
         {
             // Formats one byte as exactly two uppercase hex digits, high nibble first. For
@@ -993,6 +982,5 @@ namespace SyvoTor
 
             return strReturn;
         }
-        //new end
     }
 }
