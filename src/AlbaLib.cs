@@ -161,8 +161,8 @@ namespace SyvoTor
             // like a link failure and reconnect.
             if (0x20 != nAck)
             {
-                string me = String.Format("NAK: 0x{0:X2}", nAck);
-                MessageBox.Show(me);
+                string nakMsg = String.Format("NAK: 0x{0:X2}", nAck);
+                MessageBox.Show(nakMsg);
                 return false;
             }
             return true;
