@@ -906,7 +906,7 @@ namespace SyvoTor
                         // Every change restarts the timer, so rapid changes such as slider drags
                         // are merged. The batch goes out _iTimerDueMS after the last change. When
                         // not connected, the flag is kept but no send is scheduled.
-                        CreateCallbackTimer(new TimerCallback(ApplyParam));
+                        CreateCallbackTimer(ApplyParam);
                     }
                 }
             }
